@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty behaviour; it only serves as a component type.
+/// </summary>
+public class ModulesEditor : MonoBehaviour {
+
+}
