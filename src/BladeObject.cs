@@ -111,7 +111,7 @@ public class BladeObject : SaveableScriptableObject
     public void Buy()
     {
         // Only coin prices are handled; other currency types do nothing here.
-        if (priceClass.CurrencyType == BuyCurrency.Coins)
+        if (priceClass.CurrencyType == BuyIngamePrice.ECurrency.Coins)
         {
             // Unlocks only when the coins were actually removed; otherwise the money window opens.
             if (MoneyManager.Instance.RemoveMoney(priceClass.PriceCoins))

@@ -168,7 +168,7 @@ public class BladesManager : MonoBehaviour
 	}
 	
 	void Update () {
-		if (CustomGameManager.Instance != null && GameManager.CurrentGameState == GameManager.GameState.CUSTOMGAME
+		if (CustomGameManager.Instance != null && GameManager.CurrentGameState == GameManager.GameState.PLAYING
 			&& CustomGameManager.Instance.GameState == CustomGameManager.GameStates.PLAY) {
 			// Unscaled time keeps slow motion from stretching the bonus window. The timer only
 			// runs while a custom game is in play.

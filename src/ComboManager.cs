@@ -87,6 +87,8 @@ public class ComboManager : MonoBehaviour
             if (comboFireSuccessfull == false)
                 return;
 
+            CustomGameManager.Instance.StarsModuleRef.SpawnStars(Mathf.Max(1, comboObj.Info.MultiplerForCombo), prevPos, comboType.ToString());
+
             if (comboObj.ComboEffectEnabled)
             {
                 CustomGameManager.Instance.SpawnComboPrefab(prevPos);

@@ -632,7 +632,7 @@ public class CustomGameManager : MonoBehaviour
 
         GlobalBehaviour<AdsController>.Instance.Banners.DestroyBanner();
 
-        gameOverWindow.Show();
+        GlobalBehaviour<AdsController>.Instance.CheckIntestitial(gameOverWindow.Show);
 
         shouldAutoRestart = true;
 
@@ -1104,7 +1104,7 @@ public class CustomGameManager : MonoBehaviour
 
                 // PreviousCut is read right after Cut, so it must describe this cut. Only a good
                 // cut restores health.
-                if (cutModule.PreviousCut == CutInfo.CutType.GOOD)
+                if (cutModule.PreviousCut == CutModule.CutType.GOOD)
                 {
                     blade.EmitGoodTrail();
                     pointsManager.Heal(BladesManager.Instance.CutHealFactor);

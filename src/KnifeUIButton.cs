@@ -82,7 +82,7 @@ public class KnifeUIButton : MonoBehaviour, IScrollableElement {
         knifeImage.color = lockedColor;
         lockImage.SetActive(true);
         // Only coin prices update the label; any other currency leaves the text as it was.
-        if (attachedBlade.PriceClass.CurrencyType == PriceClass.ECurrencyType.COINZ) {
+        if (attachedBlade.PriceClass.CurrencyType == BuyIngamePrice.ECurrency.Coins) {
             price.text = attachedBlade.PriceClass.PriceCoins.ToString();
         }
     }

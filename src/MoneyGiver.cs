@@ -66,7 +66,7 @@ public class MoneyGiver : MonoBehaviour
     private void Update()
     {
 
-        if (GameManager.CurrentGameState == GameState.GAME_RUNNING)
+        if (GameManager.CurrentGameState == GameManager.GameState.PLAYING)
         {
             tmpElapsedTime += Time.unscaledDeltaTime;
         }

@@ -1,4 +1,5 @@
 using DarkTonic.MasterAudio;
+using PrivevioWrapper;
 using TMPro;
 using UnityEngine;
 

@@ -76,6 +76,12 @@ public class SpawnModule : MonoBehaviour
 
         sliceables.AddRange(LevelManager.Instance.CurrentGameMode.GetUnlockedSliceables);
         currentIndex = 0;
+
+        if (SliceablesLeftUI != null)
+        {
+            SliceablesLeftUI.ClearAll();
+            SliceablesLeftUI.AddSliceables(sliceables.ToArray());
+        }
     }
     #endregion
 
@@ -134,6 +140,9 @@ public class SpawnModule : MonoBehaviour
         
         currentObject = _sliceToSpawn;
         CustomGameManager.Instance.AddSlicedObject(_sliceToSpawn);
+
+        if (SliceablesLeftUI != null)
+            SliceablesLeftUI.Pop();
     }
     #endregion
 

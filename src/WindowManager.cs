@@ -75,11 +75,11 @@ public class WindowManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Back priority: in the menu state it exits the game, while paused it does nothing, with
+        // Back priority: during a round it exits to the menu, while paused it does nothing, with
         // no open windows it asks to quit, and otherwise it closes the top window.
         if (Input.GetKeyDown(KeyCode.Escape) || Input.GetButtonDown("Cancel") || Input.GetButtonDown("Pause"))
         {
-            if (GameManager.CurrentGameState == GameManager.GameState.MENU)
+            if (GameManager.CurrentGameState == GameManager.GameState.PLAYING)
             {
                 GameManager.Instance.ExitGame();
                 return;
