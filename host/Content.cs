@@ -233,7 +233,7 @@ static partial class Content
         return B.Asset<BladeObject>(name, "bladeName", name, "bladeDescription", name + ": move " + moveTime + ", drop " + dropTime,
             "priceClass", Price(BuyIngamePrice.ECurrency.Coins, price), "bladeSprite", prefab.GetComponent<SpriteRenderer>().sprite,
             "bladePrefab", prefab, "stats", B.Data<BladeStats>("dropTime", dropTime, "moveTime", moveTime, "maxHealth", maxHealth),
-            "saverToken", "blade " + name);
+            "saverToken", "blade" + name.Replace(" ", ""));
     }
 
     public static BuyIngamePrice Price(BuyIngamePrice.ECurrency currency, int coins = 0)
@@ -257,7 +257,7 @@ static partial class Content
             lv[i] = new GameMode.Level(levels[i]);
         return B.Asset<GameMode>(name, "modeName", name, "modeSprite", B.Sprite(name, 4, 3), "levels", lv,
             "products", products, "comboPrefab", ComboEffect, "price", price, "levelSelectionWindow", window,
-            "saverToken", "mode " + name);
+            "saverToken", "mode" + name.Replace(" ", ""));
     }
 
     static void BuildModes()
@@ -290,7 +290,7 @@ static partial class Content
     static void BuildQuestsAndSkills()
     {
         var halfCuts = B.Asset<QuestCombo>("Half Cuts", "comboType", ComboInfo.ComboType.HALF_CUT, "localizationTag", "halfcut",
-            "questTitle", "Half and half", "questDescription", "Cut objects in two equal halves", "saverToken", "quest halfcut",
+            "questTitle", "Half and half", "questDescription", "Cut objects in two equal halves", "saverToken", "questHalfcut",
             "questImage", B.Sprite("QuestHalf", 1, 1));
         halfCuts.questLevels = new List<QuestBase.QuestLevel>
         {
@@ -299,7 +299,7 @@ static partial class Content
             QuestLevel(PrivevioAchievementsIDs.Achievement_03, 25, 50),
         };
         var airborne = B.Asset<QuestCombo>("Airborne", "comboType", ComboInfo.ComboType.AIRBORNE, "localizationTag", "airborne",
-            "questTitle", "In the air", "questDescription", "Cut pieces while they fly", "saverToken", "quest airborne",
+            "questTitle", "In the air", "questDescription", "Cut pieces while they fly", "saverToken", "questAirborne",
             "questImage", B.Sprite("QuestAir", 1, 1));
         airborne.questLevels = new List<QuestBase.QuestLevel>
         {
@@ -308,7 +308,7 @@ static partial class Content
             QuestLevel(PrivevioAchievementsIDs.Achievement_06, 20, 50),
         };
         var colorize = B.Asset<QuestHit>("Colorizer", "layerToCheck", "colorizeHit", "localizationTag", "colorize",
-            "questTitle", "Colorizer", "questDescription", "Bring colour to the grey targets", "saverToken", "quest colorize",
+            "questTitle", "Colorizer", "questDescription", "Bring colour to the grey targets", "saverToken", "questColorize",
             "questImage", B.Sprite("QuestColor", 1, 1));
         colorize.questLevels = new List<QuestBase.QuestLevel>
         {
@@ -317,7 +317,7 @@ static partial class Content
             QuestLevel(PrivevioAchievementsIDs.Achievement_09, 30, 60),
         };
         var mouse = B.Asset<QuestHit>("Mouse Hunter", "layerToCheck", "mouseHit", "localizationTag", "mouse",
-            "questTitle", "Mouse hunter", "questDescription", "Hit the mouse with a piece", "saverToken", "quest mouse",
+            "questTitle", "Mouse hunter", "questDescription", "Hit the mouse with a piece", "saverToken", "questMouse",
             "questImage", B.Sprite("QuestMouse", 1, 1));
         mouse.questLevels = new List<QuestBase.QuestLevel>
         {

@@ -349,6 +349,7 @@ public static class HostRunner
         finally
         {
             Console.SetOut(previous);
+            Engine.Log = null;
         }
         return writer.ToString();
     }

@@ -103,6 +103,11 @@ static partial class Scenes
 
         GameObject mouse = Target("Mouse", r, new Vector3(-6.5f, TableTop + 0.5f, 0), "mouseHit", new Color(0.5f, 0.5f, 0.6f), true);
         var mouseAnimator = B.Need<Animator>(mouse);
+        mouseAnimator.runtimeAnimatorController = new RuntimeAnimatorController { name = "MouseRun" };
+        mouseAnimator.runtimeAnimatorController.behaviours = new StateMachineBehaviour[]
+        {
+            B.Asset<RandomAnimatorTime>("RandomRunSpeed", "Min", 0.7f, "Max", 1.4f)
+        };
         B.Add<EyesBlink>(mouse, "_anim", mouseAnimator);
         B.Add<AnimatorSpeed>(mouse, "startAt", 0.25f, "animSpeed", 1.5f);
 

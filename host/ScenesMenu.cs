@@ -124,7 +124,7 @@ static partial class Scenes
             if (levels != mainMenu)
                 B.OnShow(loading, () => levels.Close(false));
 
-        var gameManager = B.Add<GameManager>(B.Go("GameManager", m), "MenuCamera", menuCamera, "tutorialActive", true);
+        B.Add<GameManager>(B.Go("GameManager", m), "MenuCamera", menuCamera, "tutorialActive", true);
         B.Add<LevelManager>(B.Go("LevelManager", m), "gameModes", Content.Modes);
 
         GameObject bladesGo = B.Go("BladesManager", m, new Vector3(0, 30, 0));
@@ -138,7 +138,8 @@ static partial class Scenes
             "particlesTarget", coinIcon.transform, "moneyCanvas", canvas, "incremental", true, "delay", 0.1f, "onlyGreater", true,
             "moneyWindow", money, "buyMoneyWindow", buyMoney, "labelRef", coins, "curveRef", B.Curve(0, 0, 0.5f, 0.2f, 1, 0));
         B.Add<QuestManager>(B.Go("QuestManager", m), "quests", Content.Quests);
-        B.Add<SkillsManager>(B.Go("SkillsManager", m), "skills", Content.Skills, "popup", skillsPopup);
+        var skills = B.Add<SkillsManager>(B.Go("SkillsManager", m), "skills", Content.Skills, "popup", skillsPopup);
+        B.Button(mt, "SkillsButton", "@UI/skills", () => skills.ShowPopup(Content.Skills[0]));
 
         GameObject ads = B.Go("Ads", m);
         var banner = B.Add<BannerController>(B.Go("Banner", ads.transform), "enableBanner", true);
@@ -163,7 +164,14 @@ static partial class Scenes
         GameObject music = B.Go("Music", m);
         B.Add<DontDestroy>(music);
         var playlist = B.Add<PlaylistController>(music, "startPlaylistName", "Menu");
-        B.Add<MyPlaylistController>(music, "playlistController", playlist);
+        var myPlaylist = B.Add<MyPlaylistController>(music, "playlistController", playlist);
+        B.OnShow(mainMenu, () => myPlaylist.CrossFadeToPlaylist("Menu"));
+        foreach (WindowManager.WindowType type in windows.Keys)
+        {
+            string sound = "mode_" + type.ToString().ToLowerInvariant();
+            if (type != WindowManager.WindowType.MAIN_MENU)
+                B.OnShow(windows[type], () => myPlaylist.SwitchModeSounds(sound));
+        }
 
         B.Add<MenuStarter>(B.Go("MenuStarter", m));
     }
@@ -276,13 +284,14 @@ static partial class Scenes
         scroll.content = (RectTransform)contentGo.transform;
         B.Add<VerticalLayoutGroup>(contentGo);
         B.Add<ContentSizeFitter>(contentGo);
-        B.Add<SwitchLayout>(contentGo, "disableContentSizeFitter", true);
+        var layoutSwitch = B.Add<SwitchLayout>(contentGo, "disableContentSizeFitter", true);
         var snap = B.Add<HorizontalScrollSnap>(B.Ui("Pages", wt));
         B.Add<UIChack>(snap.gameObject, "snappingScript", snap);
         var manager = B.Add<QuestsUiManager>(window.gameObject, "content", contentGo.transform,
             "questUiButtonPrefab", Content.QuestRow.GetComponent<QuestUiButton>(), "progressText", progress);
         B.Button(wt, "Close", "@UI/back", () => window.Close(false));
-        B.OnShow(window, manager.InitializeAndRefresh);
+        B.OnShow(window, layoutSwitch.EnableLayout, manager.InitializeAndRefresh);
+        B.OnClose(window, layoutSwitch.DisableLayout);
         return window;
     }
 

@@ -63,6 +63,7 @@ static partial class Scenes
 
         Window go = B.Window(ui, "Go", "autoCloseAfter", 0.6f);
         B.Label(go.transform, "Text", "GO!");
+        B.OnShow(go, () => MyPlaylistController.Instance.CrossFadeToPlaylist("Game"));
         ChainWindow countdown = B.Window<ChainWindow>(ui, "Countdown", "nextWindowToOpen", go, "autoCloseAfter", 1.5f);
         B.Label(countdown.transform, "Text", "@UI/get_ready");
         B.Set(countdown, "buttonToFirstSelect", B.Button(countdown.transform, "Skip", "Skip", () => countdown.Close(false)));

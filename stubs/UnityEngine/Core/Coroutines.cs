@@ -65,28 +65,18 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !m_Predicate(); } }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return m_Predicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         [NonSerialized] internal bool m_IsDone;
         [NonSerialized] internal float m_Progress;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public bool isDone { get { return m_IsDone; } }
         public float progress { get { return m_Progress; } }
-        public event Action<AsyncOperation> completed;
 
         internal void Finish()
         {
             m_IsDone = true;
             m_Progress = 1f;
-            if (completed != null) completed(this);
         }
     }
 }

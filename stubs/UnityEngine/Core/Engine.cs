@@ -26,18 +26,13 @@ namespace UnityEngine
         public static event Action OnEndOfFrame;
         /// <summary>Raised by Reset: stand-ins clear their own static state here.</summary>
         public static event Action OnReset;
-        /// <summary>Every line Debug.Log/LogWarning/LogError writes.</summary>
-        public static event Action<string> OnLog;
         /// <summary>Where the log goes; null (default): the current Console.Out.</summary>
         public static TextWriter Log;
-        /// <summary>When true, log lines only go to OnLog (not to Log / the console).</summary>
-        public static bool Silent;
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested;
         /// <summary>When true, an exception thrown by a message, coroutine or frame handler is rethrown (else logged like Unity).</summary>
         public static bool ThrowExceptions;
         public static int ExceptionCount;
-        public static Exception LastException;
 
         internal static double s_Time, s_Unscaled, s_FixedTime, s_FixedAcc, s_DeltaTime = FrameTime;
         internal static int s_Frame;
@@ -94,13 +89,6 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        /// <summary>Runs frames for the given seconds of unscaled time.</summary>
-        public static void Run(float seconds)
-        {
-            int n = (int)Math.Round(seconds / FrameTime);
-            for (int i = 0; i < n && !QuitRequested; i++) Step();
-        }
-
         internal static void Raise<T1, T2>(Delegate a, T1 x, T2 y)
         {
             if (a == null) return;
@@ -149,10 +137,10 @@ namespace UnityEngine
                     s_LoopMethods[t] = ms = new[] { FindMethod(t, "FixedUpdate", false), FindMethod(t, "Update", false), FindMethod(t, "LateUpdate", false) };
                 MethodInfo m = ms[which];
                 if (m == null) continue;
-                if (c.m_Loop == null) c.m_Loop = new Action[3];
-                Action a = c.m_Loop[which];
+                if (c.m_EngineLoop == null) c.m_EngineLoop = new Action[3];
+                Action a = c.m_EngineLoop[which];
                 if (a == null && m.ReturnType == typeof(void) && m.GetParameters().Length == 0)
-                    c.m_Loop[which] = a = (Action)m.CreateDelegate(typeof(Action), c);
+                    c.m_EngineLoop[which] = a = (Action)m.CreateDelegate(typeof(Action), c);
                 if (a == null) { Invoke(c, m, null, false); continue; }
                 try { a(); }
                 catch (Exception e) { Report(e); }
@@ -194,7 +182,6 @@ namespace UnityEngine
             Time.fixedDeltaTime = 0.02f;
             QuitRequested = false;
             ExceptionCount = 0;
-            LastException = null;
             Input.ResetAll();
             PlayerPrefs.Unload();
             Resources.Clear();
@@ -205,15 +192,13 @@ namespace UnityEngine
 
         internal static void Write(string line)
         {
-            if (!Silent) (Log ?? Console.Out).WriteLine(line);
-            if (OnLog != null) OnLog(line);
+            (Log ?? Console.Out).WriteLine(line);
         }
 
         internal static void Report(Exception e)
         {
             if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
             ExceptionCount++;
-            LastException = e;
             Write("Exception: " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
             if (ThrowExceptions) ExceptionDispatchInfo.Capture(e).Throw();
         }
@@ -551,14 +536,6 @@ namespace UnityEngine
             return new AssetScopeHandle();
         }
 
-        /// <summary>Builds a prefab asset: the GameObject (and everything) made by build is an asset.</summary>
-        public static GameObject Prefab(Func<GameObject> build)
-        {
-            using (AssetScope()) return build();
-        }
-
-        public static bool InAssetScope { get { return s_AssetDepth > 0; } }
-
         internal static SceneData SceneForNewObject()
         {
             return s_AssetDepth > 0 ? null : SceneManager.SceneForNew();
@@ -605,16 +582,6 @@ namespace UnityEngine
             PropertyInfo p = target.GetType().GetProperty(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (p != null && p.CanWrite) { p.SetValue(target, ConvertValue(value, p.PropertyType)); return; }
             throw new MissingFieldException("Engine.Set: " + target.GetType().FullName + " has no field '" + field + "'");
-        }
-
-        /// <summary>Reads a public or private field (searching base classes) or property.</summary>
-        public static T Get<T>(object target, string field)
-        {
-            FieldInfo f = FindField(target.GetType(), field);
-            if (f != null) return (T)f.GetValue(target);
-            PropertyInfo p = target.GetType().GetProperty(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (p != null && p.CanRead) return (T)p.GetValue(target);
-            throw new MissingFieldException("Engine.Get: " + target.GetType().FullName + " has no field '" + field + "'");
         }
 
         internal static object ConvertValue(object value, Type type)
@@ -742,7 +709,6 @@ namespace UnityEngine
             go.m_ActiveSelf = src.m_ActiveSelf;
             go.m_Layer = src.m_Layer;
             go.m_Tag = src.m_Tag;
-            go.isStatic = src.isStatic;
             map[src] = go;
             map[st] = tt;
             foreach (Component c in src.m_Components)

@@ -46,7 +46,6 @@ namespace UnityEngine
         public int layer { get { return m_Layer; } set { m_Layer = value; } }
         public string tag { get { return m_Tag; } set { m_Tag = value; } }
         public bool activeSelf { get { return m_ActiveSelf; } }
-        public bool isStatic { get; set; }
 
         public bool activeInHierarchy
         {
@@ -116,11 +115,9 @@ namespace UnityEngine
         }
 
         public T[] GetComponents<T>() { List<T> l = new List<T>(); Collect(typeof(T), l, false, false); return l.ToArray(); }
-        public Component[] GetComponents(Type type) { List<Component> l = new List<Component>(); Collect(type, l, false, false); return l.ToArray(); }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
@@ -131,7 +128,6 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { List<T> l = new List<T>(); Collect(typeof(T), l, true, includeInactive); return l.ToArray(); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { List<Component> l = new List<Component>(); Collect(type, l, true, includeInactive); return l.ToArray(); }
 
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
@@ -144,14 +140,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return null;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> l = new List<T>();
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-                if (includeInactive || t.m_GameObject.activeInHierarchy) t.m_GameObject.Collect(typeof(T), l, false, true);
-            return l.ToArray();
         }
 
         internal void Collect<T>(Type type, List<T> list, bool children, bool includeInactive)
@@ -172,22 +160,6 @@ namespace UnityEngine
         {
             if (Engine.SendMessage(this, methodName, value, false) == 0 && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            int n = 0;
-            foreach (GameObject go in Engine.Tree(this, false)) n += Engine.SendMessage(go, methodName, parameter, false);
-            if (n == 0 && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (SceneData s in SceneManager.AllLive())
-                foreach (GameObject root in s.roots.ToArray())
-                    foreach (GameObject go in Engine.Tree(root, true))
-                        if (go.m_Name == name) return go;
-            return null;
         }
     }
 }

@@ -10,9 +10,7 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum KeyCode
@@ -75,7 +73,7 @@ namespace UnityEngine
             if (s_TapStage == 1)
             {
                 s_TapStage = 2;
-                s_Touches.Add(new Touch { fingerId = 0, position = s_TapPos, phase = TouchPhase.Ended, tapCount = 1 });
+                s_Touches.Add(new Touch { fingerId = 0, position = s_TapPos, phase = TouchPhase.Ended });
             }
             else if (s_Taps.Count > 0)
             {
@@ -83,7 +81,7 @@ namespace UnityEngine
                 s_TapStage = 1;
                 s_AnyKeyDown = true;
                 mousePosition = s_TapPos;
-                s_Touches.Add(new Touch { fingerId = 0, position = s_TapPos, phase = TouchPhase.Began, tapCount = 1 });
+                s_Touches.Add(new Touch { fingerId = 0, position = s_TapPos, phase = TouchPhase.Began });
             }
             else s_TapStage = 0;
             if (s_Keys.Count > 0)
@@ -96,11 +94,7 @@ namespace UnityEngine
         static Vector3? s_Mouse;
         public static Vector3 mousePosition { get { return s_Mouse ?? (Vector3)Centre; } set { s_Mouse = value; } }
         public static bool anyKeyDown { get { return s_AnyKeyDown; } }
-        public static bool anyKey { get { return s_AnyKeyDown || Pressed; } }
-        public static bool mousePresent { get { return false; } }
-        public static bool touchSupported { get { return true; } }
         public static int touchCount { get { return s_Touches.Count; } }
-        public static Touch[] touches { get { return s_Touches.ToArray(); } }
         public static Touch GetTouch(int index) { return s_Touches[index]; }
 
         static bool Pressed { get { return s_TapStage == 1 && !s_Between; } }
@@ -109,8 +103,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return button == 0 && Pressed; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && s_TapStage == 2 && !s_Between; }
         public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key) || (key == KeyCode.Mouse0 && Pressed); }
-        public static bool GetKey(KeyCode key) { return GetKeyDown(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
 
         public static bool GetButtonDown(string buttonName)
         {
@@ -123,7 +115,5 @@ namespace UnityEngine
                 default: return false;
             }
         }
-
-        public static bool GetButton(string buttonName) { return GetButtonDown(buttonName); }
     }
 }

@@ -14,18 +14,13 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float deltaTime { get { return Engine.s_InFixed ? fixedDeltaTime : (float)Engine.s_DeltaTime; } }
         public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
-        public static float time { get { return (float)timeAsDouble; } }
-        public static double timeAsDouble { get { return Engine.s_InFixed ? Engine.s_FixedTime : Engine.s_Time; } }
+        public static float time { get { return (float)TimeNow; } }
+        internal static double TimeNow { get { return Engine.s_InFixed ? Engine.s_FixedTime : Engine.s_Time; } }
         public static float fixedTime { get { return (float)Engine.s_FixedTime; } }
         public static float unscaledTime { get { return (float)Engine.s_Unscaled; } }
         public static float realtimeSinceStartup { get { return (float)Engine.s_Unscaled; } }
-        public static float timeSinceLevelLoad { get { return time; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static int frameCount { get { return Engine.s_Frame; } }
     }
-
-    public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -47,7 +42,6 @@ namespace UnityEngine
         public static bool isMobilePlatform { get { return true; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
 
@@ -138,8 +132,6 @@ namespace UnityEngine
         public static void DeleteAll() { Values.Clear(); Save(); }
     }
 
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
-
     public static class Debug
     {
         /// <summary>False: the game runs as a release build (settable for tests).</summary>
@@ -149,24 +141,16 @@ namespace UnityEngine
 
         public static void Log(object message) { Engine.Write(Text(message)); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Engine.Write("Warning: " + Text(message)); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Engine.Write("Error: " + Text(message)); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void LogException(Exception exception) { Engine.Report(exception); }
-        public static void LogException(Exception exception, Object context) { Engine.Report(exception); }
 
         /// <summary>Pauses the editor in Unity; nothing here.</summary>
         public static void Break() { }
 
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
     }
 
     public static class SleepTimeout

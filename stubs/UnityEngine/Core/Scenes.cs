@@ -23,18 +23,15 @@ namespace UnityEngine.SceneManagement
 
         internal Scene(SceneData data) { m_Data = data; }
 
-        public int handle { get { return m_Data == null ? 0 : m_Data.handle; } }
         public string name { get { return m_Data == null ? "" : m_Data.name; } }
         public int buildIndex { get { return m_Data == null ? -1 : m_Data.buildIndex; } }
         public bool isLoaded { get { return m_Data != null && m_Data.loaded; } }
-        public string path { get { return m_Data == null ? null : "Assets/Scenes/" + m_Data.name + ".unity"; } }
-        public int rootCount { get { return m_Data == null ? 0 : m_Data.roots.Count; } }
         public bool IsValid() { return m_Data != null; }
         public GameObject[] GetRootGameObjects() { return m_Data == null ? new GameObject[0] : m_Data.roots.ToArray(); }
 
         public bool Equals(Scene other) { return m_Data == other.m_Data; }
         public override bool Equals(object obj) { return obj is Scene s && Equals(s); }
-        public override int GetHashCode() { return handle; }
+        public override int GetHashCode() { return m_Data == null ? 0 : m_Data.handle; }
         public static bool operator ==(Scene a, Scene b) { return a.m_Data == b.m_Data; }
         public static bool operator !=(Scene a, Scene b) { return a.m_Data != b.m_Data; }
     }
@@ -48,7 +45,6 @@ namespace UnityEngine.SceneManagement
             public Entry entry;
             public LoadSceneMode mode;
             public AsyncOperation op;
-            public SceneData unload;
         }
 
         static readonly List<Entry> s_Registered = new List<Entry>();
@@ -58,8 +54,6 @@ namespace UnityEngine.SceneManagement
         static SceneData s_Active, s_DontDestroy;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         /// <summary>Host: registers the code that builds a scene (creates its GameObjects and sets their fields).</summary>
         public static void Register(string name, int buildIndex, Action build)
@@ -69,7 +63,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount { get { return s_Loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return s_Registered.Count; } }
 
         public static Scene GetActiveScene() { return new Scene(s_Active); }
         public static Scene GetSceneAt(int index) { return new Scene(s_Loaded[index]); }
@@ -89,9 +82,7 @@ namespace UnityEngine.SceneManagement
         public static bool SetActiveScene(Scene scene)
         {
             if (scene.m_Data == null || !scene.m_Data.loaded) return false;
-            Scene old = new Scene(s_Active);
             s_Active = scene.m_Data;
-            if (activeSceneChanged != null) activeSceneChanged(old, scene);
             return true;
         }
 
@@ -109,18 +100,6 @@ namespace UnityEngine.SceneManagement
         public static bool UnloadScene(int sceneBuildIndex) { return Unload(GetSceneByBuildIndex(sceneBuildIndex).m_Data); }
         public static bool UnloadScene(Scene scene) { return Unload(scene.m_Data); }
 
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadAsync(GetSceneByName(sceneName).m_Data); }
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadAsync(GetSceneByBuildIndex(sceneBuildIndex).m_Data); }
-        public static AsyncOperation UnloadSceneAsync(Scene scene) { return UnloadAsync(scene.m_Data); }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            if (go.m_Transform.m_Parent != null || scene.m_Data == null) return;
-            if (go.m_Scene != null) go.m_Scene.roots.Remove(go);
-            go.m_Scene = scene.m_Data;
-            scene.m_Data.roots.Add(go);
-        }
-
         static Entry Find(string name, int index)
         {
             foreach (Entry e in s_Registered)
@@ -134,14 +113,6 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        static AsyncOperation UnloadAsync(SceneData s)
-        {
-            if (s == null || !s.loaded) return null;
-            AsyncOperation op = new AsyncOperation();
-            s_Requests.Add(new Request { unload = s, op = op });
-            return op;
-        }
-
         static bool Unload(SceneData s)
         {
             if (s == null || !s.loaded) return false;
@@ -149,7 +120,6 @@ namespace UnityEngine.SceneManagement
             s.loaded = false;
             s_Loaded.Remove(s);
             if (s_Active == s) s_Active = s_Loaded.Count > 0 ? s_Loaded[0] : null;
-            if (sceneUnloaded != null) sceneUnloaded(new Scene(s));
             return true;
         }
 
@@ -160,13 +130,6 @@ namespace UnityEngine.SceneManagement
                 if (r.op == null) { s_Requests.Remove(r); Load(r.entry, r.mode); }
             if (s_Requests.Count == 0) return;
             Request q = s_Requests[0];
-            if (q.unload != null)
-            {
-                s_Requests.RemoveAt(0);
-                Unload(q.unload);
-                q.op.Finish();
-                return;
-            }
             if (q.op.m_Progress < 0.9f)
             {
                 q.op.m_Progress = Math.Min(0.9f, q.op.m_Progress + 0.3f);
@@ -239,8 +202,6 @@ namespace UnityEngine.SceneManagement
             s_Active = null;
             s_DontDestroy = null;
             sceneLoaded = null;
-            sceneUnloaded = null;
-            activeSceneChanged = null;
         }
     }
 }
