@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Lean;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 static partial class Content
@@ -118,7 +119,7 @@ static partial class Content
 
     static GameObject CoinPrefab()
     {
-        // A coin falls onto the table; tapping it (click Coin(Clone) Press) adds one coin and removes it.
+        // A coin falls onto the table; the blade's body hitting it, or tapping it (click "Coin 1" Press), adds one coin and removes it.
         GameObject coin = B.Go("Coin");
         coin.layer = Layer("coin");
         var sprite = B.Add<SpriteRenderer>(coin);
@@ -132,6 +133,10 @@ static partial class Content
         var button = B.Add<Button>(coin);
         button.onClick.AddListener(add.AddOneMoney);
         button.onClick.AddListener(c.Destroy);
+        var hit = (UnityEvent)B.Get(B.Add<ShootingTarget>(coin, "once", true, "collisionTriggerSpeed", 0.5f,
+            "layerMask", (LayerMask)LayerMask.GetMask("blade"), "moneyForCollision", 0), "hitAction");
+        hit.AddListener(add.AddOneMoney);
+        hit.AddListener(c.Destroy);
         return coin;
     }
 
@@ -148,6 +153,7 @@ static partial class Content
         Sliceable("Sausage", 3.4f, 0.8f, new Color(0.6f, 0.2f, 0.2f), false);
         Sliceable("Apple", 1.8f, 1.8f, new Color(0.8f, 0.1f, 0.2f), false);
         Sliceable("Bomb", 1.6f, 1.6f, new Color(0.1f, 0.1f, 0.1f), true);
+        Sliceable("Olive", 1.2f, 1f, new Color(0.4f, 0.45f, 0.1f), false); // under the small-cut area: its cuts join combos
     }
 
     /// <summary>
@@ -266,7 +272,7 @@ static partial class Content
         Modes = new[]
         {
             Mode("Classic", Price(BuyIngamePrice.ECurrency.Free), W, new[] { Scenes.Kitchen, Scenes.Garden },
-                Product("Tomato", 0), Product("Cucumber", 0), Product("Bread", 40), Product("Cheese", 80)),
+                Product("Tomato", 0), Product("Cucumber", 0), Product("Bread", 40), Product("Cheese", 80), Product("Olive", 0)),
             Mode("Target Practice", Price(BuyIngamePrice.ECurrency.Free), WindowManager.WindowType.LEVEL_SELECTION_TARGET_PRACTICE,
                 new[] { Scenes.Targets }, Product("Melon", 0), Product("Tomato", 0)),
             Mode("Conveyor", Price(BuyIngamePrice.ECurrency.Coins, 0), WindowManager.WindowType.LEVEL_SELECTION_BELT,

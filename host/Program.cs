@@ -80,7 +80,8 @@ public sealed class GameHost
                 case "pos":
                     foreach (Transform t in Walk())
                         if (t.gameObject.activeInHierarchy && t.name == arg)
-                            output.WriteLine(t.name + " at " + t.position);
+                            output.WriteLine(t.name + " at " + t.position + ", layer " + LayerMask.LayerToName(t.gameObject.layer)
+                                + (t.GetComponent<Renderer>()?.sharedMaterial is Material m ? ", material " + m.name : ""));
                     break;
                 case "show":
                     output.Write(Show());

@@ -56,7 +56,7 @@ static partial class Scenes
             "initCiachEnd", B.Go("InitCutEnd", cut.transform, new Vector3(40, -5, 0)).transform,
             "ignoreMissHit", ignoreMissHit, "parentForce", 300f, "childForce", 250f, "childTorque", 50f, "pointsForCut", 1);
 
-        B.Add<ShootingModule>(B.Go("ShootingModule", r), "layersToEnable", (LayerMask)LayerMask.GetMask("colorizeHit", "mouseHit"));
+        B.Add<ShootingModule>(B.Go("ShootingModule", r), "layersToEnable", (LayerMask)LayerMask.GetMask("colorizeHit", "mouseHit", "coin"));
         return root;
     }
 

@@ -124,7 +124,7 @@ static partial class Scenes
 
         GameObject giver = B.Go("MoneyGiver", r, new Vector3(0, 8, 0));
         var coinSpawn = B.Add<BoxCollider2D>(giver);
-        coinSpawn.size = new Vector2(8, 1);
+        coinSpawn.size = new Vector2(4, 1);
         coinSpawn.isTrigger = true;
         B.Add<MoneyGiver>(giver, "coinPool", B.Pool(r, "CoinPool", Content.Coin, 2), "coinSpawn", coinSpawn,
             "moneyParticles", B.Particles(giver.transform, "MoneyParticles"), "moneyForCombos", true, "time2Money", 10);

@@ -143,6 +143,7 @@ namespace UnityEngine.SceneManagement
 
         static void Load(Entry e, LoadSceneMode mode)
         {
+            Debug.Log("[scene] load " + e.name + " (" + e.index + ", " + mode + ")");
             if (mode == LoadSceneMode.Single)
                 foreach (SceneData old in s_Loaded.ToArray()) Unload(old);
             SceneData s = new SceneData { name = e.name, buildIndex = e.index, loaded = true, building = true };
