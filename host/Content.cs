@@ -46,7 +46,7 @@ static partial class Content
             Blades = new[]
             {
                 BladeAsset("Kitchen Knife", 0, BladePrefab("Blade_Kitchen", new Color(0.8f, 0.8f, 0.85f), 7f, 25f), 7f, 25f, 100),
-                BladeAsset("Cleaver", 100, BladePrefab("Blade_Cleaver", new Color(0.5f, 0.5f, 0.55f), 6f, 30f), 6f, 30f, 120),
+                BladeAsset("Cleaver", 3, BladePrefab("Blade_Cleaver", new Color(0.5f, 0.5f, 0.55f), 6f, 30f), 6f, 30f, 120),
                 BladeAsset("Katana", 300, BladePrefab("Blade_Katana", new Color(0.9f, 0.9f, 1f), 9f, 35f), 9f, 35f, 90),
             };
         }
@@ -272,14 +272,14 @@ static partial class Content
         Modes = new[]
         {
             Mode("Classic", Price(BuyIngamePrice.ECurrency.Free), W, new[] { Scenes.Kitchen, Scenes.Garden },
-                Product("Tomato", 0), Product("Cucumber", 0), Product("Bread", 40), Product("Cheese", 80), Product("Olive", 0)),
+                Product("Tomato", 0), Product("Cucumber", 0), Product("Bread", 2), Product("Cheese", 80), Product("Olive", 0)),
             Mode("Target Practice", Price(BuyIngamePrice.ECurrency.Free), WindowManager.WindowType.LEVEL_SELECTION_TARGET_PRACTICE,
                 new[] { Scenes.Targets }, Product("Melon", 0), Product("Tomato", 0)),
             Mode("Conveyor", Price(BuyIngamePrice.ECurrency.Coins, 0), WindowManager.WindowType.LEVEL_SELECTION_BELT,
                 new[] { Scenes.Belt }, Product("Sausage", 0), Product("Cucumber", 30)),
             Mode("Left Right", Price(BuyIngamePrice.ECurrency.LimitedTimeFree), W, new[] { Scenes.LeftRight },
                 Product("Apple", 0), Product("Bomb", 0)),
-            Mode("Endless", Price(BuyIngamePrice.ECurrency.Coins, 150), WindowManager.WindowType.LEVEL_SELECTION_ENDLESS,
+            Mode("Endless", Price(BuyIngamePrice.ECurrency.Coins, 3), WindowManager.WindowType.LEVEL_SELECTION_ENDLESS,
                 new[] { Scenes.Endless }, Product("Bread", 0), Product("Cheese", 0)),
             Mode("Party", Price(BuyIngamePrice.ECurrency.Like), W, new[] { Scenes.Garden }, Product("Melon", 0), Product("Apple", 0)),
             Mode("Night", Price(BuyIngamePrice.ECurrency.Rate), W, new[] { Scenes.Kitchen }, Product("Cheese", 0), Product("Sausage", 0)),

@@ -13,8 +13,8 @@ static partial class Scenes
     {
         LayerMask.SetLayerNames(Content.Layers);
         SortingLayer.SetLayerNames("Default", "GrayColor", "ColorFull");
-        // The blade's body only meets targets; small belt pieces fall through the table; the reach box meets nothing.
-        foreach (string other in new[] { "sliceable", "table", "coin", "cutIgnoreCollision", "bounds", "Default" })
+        // The blade's body only meets targets and coins; small belt pieces fall through the table; the reach box meets nothing.
+        foreach (string other in new[] { "sliceable", "table", "cutIgnoreCollision", "bounds", "Default" })
             Physics2D.IgnoreLayerCollision(Content.Layer("blade"), Content.Layer(other));
         Physics2D.IgnoreLayerCollision(Content.Layer("cutIgnoreCollision"), Content.Layer("table"));
         for (int i = 0; i < 32; i++)

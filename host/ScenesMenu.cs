@@ -212,6 +212,8 @@ static partial class Scenes
         Button play = B.Button(playArea.transform, "Play", "@UI/play", window.PlayCurrent);
         var puff = B.Add<Animator>(B.Ui("Puff", playArea.transform));
         var playButton = B.Add<PlayButton>(playArea, "buttonParent", play.gameObject, "puffAnimator", puff);
+        foreach (ModeSelectButton mode in content.GetComponentsInChildren<ModeSelectButton>())
+            ((UnityEvent)B.Get(mode, "onUnlocked")).AddListener(playButton.CheckUnlock);
 
         var selected = (ScrollableEvent)B.Get(scroll, "ElementSelected");
         selected.AddListener(window.SetCurrent);

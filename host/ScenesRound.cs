@@ -127,7 +127,7 @@ static partial class Scenes
         coinSpawn.size = new Vector2(4, 1);
         coinSpawn.isTrigger = true;
         B.Add<MoneyGiver>(giver, "coinPool", B.Pool(r, "CoinPool", Content.Coin, 2), "coinSpawn", coinSpawn,
-            "moneyParticles", B.Particles(giver.transform, "MoneyParticles"), "moneyForCombos", true, "time2Money", 10);
+            "moneyParticles", B.Particles(giver.transform, "MoneyParticles"), "moneyForCombos", true, "time2Money", 4);
 
         B.Add<MovementModule>(B.Go("MovementModule", r), "tapToEnd", tapToEnd, "movementTreshold", 0.05f,
             "layersToCheck", (LayerMask)LayerMask.GetMask("sliceable", "coin"));

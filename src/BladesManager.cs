@@ -161,6 +161,8 @@ public class BladesManager : MonoBehaviour
 
 	public void SpawnHeal(Vector3 pos, int size)
 	{
+		healParticles.transform.position = pos;
+		healParticles.Emit(size);
 	}
 
 	public void SpawnMiss(Vector3 pos, int size)

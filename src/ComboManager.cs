@@ -116,7 +116,8 @@ public class ComboManager : MonoBehaviour
 
     public void AddComboPoints(int points)
     {
-
+        if (combosGivePoints)
+            CustomGameManager.Instance.PointsManager.AddPoints(points);
     }
 
     public void JoinCombos()

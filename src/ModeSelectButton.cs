@@ -24,6 +24,10 @@ public class ModeSelectButton : MonoBehaviour, IScrollableElement
     [SerializeField]
     private TextMeshProUGUI highScore;
 
+    [Tooltip("Called once the mode is bought (the play button checks the lock again).")]
+    [SerializeField]
+    private UnityEngine.Events.UnityEvent onUnlocked = new UnityEngine.Events.UnityEvent();
+
     private GameMode attachedMode;
 
     public GameMode AttachedMode { get { return attachedMode; } }
@@ -102,6 +106,7 @@ public class ModeSelectButton : MonoBehaviour, IScrollableElement
         PrivevioAnalytics.SendBought("mode", attachedMode.ModeName);
         attachedMode.Unlock();
         Refresh();
+        onUnlocked.Invoke();
     }
 
     void OnBuyFailed()
