@@ -19,6 +19,7 @@ public class ModesTests
         string log = run.Run("tap", "wait 3", "pos ColorTarget2", "pos BonusTarget", "pos \"Melon 1 1\"", "show");
         Assert.True(log.Split("Alert: +100").Length > 3, log);
         Assert.Contains("money 4", log);
+        Assert.True(CustomGameManager.Instance.PointsManager.Points >= 300, log);
         Assert.Contains("Quest completed! | Colorizer", log);
         Assert.Contains("ColorTarget2 at (7.5, -4.0, 0.0), layer colorizeHit, material Fading", log);
         Assert.DoesNotContain("BonusTarget at", log);
