@@ -30,6 +30,7 @@ public static class PrivevioAdWrapper
         Engine.OnReset += () =>
         {
             initialized = false;
+            bannerCount = 0;
             IsBannerLoaded = false;
             IsIntersitialLoaded = false;
             OnBannerLoaded = null;
