@@ -148,11 +148,7 @@ namespace UnityEngine
             public MinMaxCurve startSize { get { return s.m_StartSize; } set { s.m_StartSize = value; } }
             public MinMaxCurve startRotation { get { return s.m_StartRotation; } set { s.m_StartRotation = value; } }
             public MinMaxGradient startColor { get { return s.m_StartColor; } set { s.m_StartColor = value; } }
-            public MinMaxCurve gravityModifier { get { return s.m_GravityModifier; } set { s.m_GravityModifier = value; } }
             public int maxParticles { get { return s.m_MaxParticles; } set { s.m_MaxParticles = value; } }
-            public ParticleSystemSimulationSpace simulationSpace { get { return s.m_SimulationSpace; } set { s.m_SimulationSpace = value; } }
-            public float simulationSpeed { get { return s.m_SimulationSpeed; } set { s.m_SimulationSpeed = value; } }
-            public bool useUnscaledTime { get { return s.m_UseUnscaledTime; } set { s.m_UseUnscaledTime = value; } }
         }
 
         public struct EmissionModule
@@ -161,9 +157,6 @@ namespace UnityEngine
             internal EmissionModule(ParticleSystem s) { this.s = s; }
 
             public bool enabled { get { return s.m_EmissionEnabled; } set { s.m_EmissionEnabled = value; } }
-            public MinMaxCurve rateOverTime { get { return s.m_RateOverTime; } set { s.m_RateOverTime = value; } }
-            // Stand-in for the bursts list: this many particles come out when the system starts playing.
-            public int burstCount { get { return s.m_BurstCount; } set { s.m_BurstCount = value; } }
         }
 
         public struct ShapeModule
@@ -175,7 +168,6 @@ namespace UnityEngine
             public ParticleSystemShapeType shapeType { get { return s.m_ShapeType; } set { s.m_ShapeType = value; } }
             public float radius { get { return s.m_Radius; } set { s.m_Radius = value; } }
             public Vector3 box { get { return s.m_Box; } set { s.m_Box = value; } }
-            public Vector3 scale { get { return s.m_Box; } set { s.m_Box = value; } }
         }
 
         [NonSerialized] static readonly List<ParticleSystem> live = new List<ParticleSystem>();
