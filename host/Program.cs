@@ -331,31 +331,6 @@ static class GameStatics
     }
 }
 
-/// <summary>Runs a whole session in process and returns what it printed.</summary>
-public static class HostRunner
-{
-    public static string Run(string dataDir, int seed, IEnumerable<string> commands)
-    {
-        var writer = new StringWriter();
-        TextWriter previous = Console.Out;
-        Console.SetOut(writer);
-        try
-        {
-            var host = new GameHost(writer);
-            host.Boot(dataDir, seed);
-            foreach (string command in commands)
-                if (!host.Execute(command))
-                    break;
-        }
-        finally
-        {
-            Console.SetOut(previous);
-            Engine.Log = null;
-        }
-        return writer.ToString();
-    }
-}
-
 public static class Program
 {
     public static int Main(string[] args)

@@ -30,8 +30,6 @@ public class ModeSelectButton : MonoBehaviour, IScrollableElement
 
     private GameMode attachedMode;
 
-    public GameMode AttachedMode { get { return attachedMode; } }
-
     public GameObject GameObject { get { return gameObject; } }
 
     public bool IsEnabled { get { return enabled; } }

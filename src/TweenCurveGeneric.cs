@@ -19,9 +19,6 @@ public class TweenCurveGeneric : TweenCurveBase
     [SerializeField]
     private UnityEvent onFinished = new UnityEvent();
 
-    public FloatEvent OnValue { get { return onValue; } }
-    public UnityEvent OnFinishedEvent { get { return onFinished; } }
-
     protected override void Apply(float value)
     {
         onValue.Invoke(value);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's EventSystem and input modules (plain: current system, selected object).
+// Stand-in for the Unity engine's EventSystem and input modules (plain: current system).
 using System;
 using System.Collections.Generic;
 
@@ -7,7 +7,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         [NonSerialized] private static readonly List<EventSystem> live = new List<EventSystem>();
-        [NonSerialized] private GameObject selected;
 
         // The most recently enabled event system that is still alive and enabled.
         public static EventSystem current
@@ -25,11 +24,9 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public GameObject currentSelectedGameObject { get { return selected; } }
-
+        // The console host shows no selection; nothing reads it back.
         public void SetSelectedGameObject(GameObject selected)
         {
-            this.selected = selected;
         }
 
         // The console host has no pointer over UI.

@@ -71,17 +71,6 @@ namespace UnityEngine.Events
             }
         }
 
-        public void RemoveAllListeners()
-        {
-            if (calls != null)
-                calls.Clear();
-        }
-
-        public int GetListenerCount()
-        {
-            return calls == null ? 0 : calls.Count;
-        }
-
         // The listeners to call now; like Unity, listeners on destroyed objects are skipped.
         protected Delegate[] Snapshot()
         {

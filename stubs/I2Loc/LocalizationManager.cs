@@ -227,12 +227,6 @@ namespace I2.Loc
 
         public string Term;
 
-        public void SetTerm(string primary)
-        {
-            Term = primary;
-            OnLocalize();
-        }
-
         public void OnLocalize()
         {
             string text = LocalizationManager.GetTermTranslation(Term);

@@ -47,9 +47,6 @@ namespace Lean
             };
         }
 
-        /// <summary>Clones waiting in the pool.</summary>
-        public int Cached { get { return cache.Count; } }
-
         /// <summary>Clones spawned and not despawned.</summary>
         public int Spawned { get { return spawned.Count; } }
 

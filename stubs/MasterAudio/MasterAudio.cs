@@ -1,5 +1,5 @@
-// Stand-in for the DarkTonic MasterAudio package (plain: logs the sounds played, keeps mute flags, bus volumes
-// and stopped buses; members the game calls).
+// Stand-in for the DarkTonic MasterAudio package (plain: logs the sounds played, bus volumes and stopped buses,
+// keeps mute flags; members the game calls).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -18,7 +18,6 @@ namespace DarkTonic.MasterAudio
 
         private static bool mixerMuted;
         private static bool playlistsMuted;
-        private static readonly Dictionary<string, float> busVolumes = new Dictionary<string, float>();
 
         /// <summary>Every sound group played, in order (host and tests read it).</summary>
         public static readonly List<string> PlayedSounds = new List<string>();
@@ -29,7 +28,6 @@ namespace DarkTonic.MasterAudio
             {
                 mixerMuted = false;
                 playlistsMuted = false;
-                busVolumes.Clear();
                 PlayedSounds.Clear();
             };
         }
@@ -67,20 +65,12 @@ namespace DarkTonic.MasterAudio
 
         public static void FadeBusToVolume(string busName, float newVolume, float fadeTime)
         {
-            busVolumes[busName] = newVolume;
             Debug.Log("[audio] bus " + busName + " volume " + newVolume.ToString("0.##") + " over " + fadeTime + " s");
         }
 
         public static void StopBus(string busName)
         {
             Debug.Log("[audio] StopBus " + busName);
-        }
-
-        /// <summary>The volume last set for a bus (1 when never set).</summary>
-        public static float GetBusVolume(string busName)
-        {
-            float volume;
-            return busVolumes.TryGetValue(busName, out volume) ? volume : 1f;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the DarkTonic MasterAudio PlaylistController (plain: current playlist, state and volume, logged;
+// Stand-in for the DarkTonic MasterAudio PlaylistController (plain: playlist state and volume, logged;
 // members the game calls).
 using UnityEngine;
 
@@ -20,16 +20,10 @@ namespace DarkTonic.MasterAudio
         public float playlistVolume = 1f;
 
         private PlaylistStates playlistState = PlaylistStates.Stopped;
-        private string currentPlaylist = "";
 
         public PlaylistStates PlaylistState
         {
             get { return playlistState; }
-        }
-
-        public string CurrentPlaylistName
-        {
-            get { return currentPlaylist; }
         }
 
         private void Start()
@@ -42,14 +36,12 @@ namespace DarkTonic.MasterAudio
 
         public void StartPlaylist(string playlistName)
         {
-            currentPlaylist = playlistName;
             playlistState = PlaylistStates.Playing;
             Debug.Log("[audio] StartPlaylist " + playlistName + (MasterAudio.PlaylistsMuted ? " (muted)" : ""));
         }
 
         public void ChangePlaylist(string playlistName, bool playFirstClip = true)
         {
-            currentPlaylist = playlistName;
             if (playFirstClip)
             {
                 playlistState = PlaylistStates.Playing;

@@ -75,12 +75,6 @@ namespace PrivevioWrapper
                 OnPlatformConnected();
             }
         }
-
-        public static void Disconnect()
-        {
-            ConnectionState = UM_ConnectionState.DISCONNECTED;
-            Debug.Log("[platform] disconnected");
-        }
     }
 
     public class PrivevioLeaderboards

@@ -46,7 +46,7 @@ namespace UnityEngine
         static readonly HashSet<Object> s_Destroying = new HashSet<Object>();
         internal static readonly List<ScriptableObject> s_ScriptableObjects = new List<ScriptableObject>();
 
-        class InvokeEntry { public MonoBehaviour mb; public string name; public double time; public float repeat; }
+        class InvokeEntry { public MonoBehaviour mb; public string name; public double time; }
 
         // ---------------------------------------------------------------- frame loop
 
@@ -493,9 +493,9 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- Invoke
 
-        internal static void AddInvoke(MonoBehaviour mb, string name, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour mb, string name, float time)
         {
-            s_Invokes.Add(new InvokeEntry { mb = mb, name = name, time = s_Time + Math.Max(0f, time), repeat = repeat });
+            s_Invokes.Add(new InvokeEntry { mb = mb, name = name, time = s_Time + Math.Max(0f, time) });
         }
 
         internal static void CancelInvoke(MonoBehaviour mb, string name)
@@ -515,8 +515,7 @@ namespace UnityEngine
                 if (!s_Invokes.Contains(i)) continue;
                 if (i.mb.m_Destroyed) { s_Invokes.Remove(i); continue; }
                 if (s_Time < i.time - 1e-6) continue;
-                if (i.repeat > 0) i.time += i.repeat;
-                else s_Invokes.Remove(i);
+                s_Invokes.Remove(i);
                 CallMethod(i.mb, i.name, null, false);
             }
         }

@@ -100,8 +100,6 @@ namespace UnityEngine
         static bool Pressed { get { return s_TapStage == 1 && !s_Between; } }
 
         public static bool GetMouseButtonDown(int button) { return button == 0 && Pressed; }
-        public static bool GetMouseButton(int button) { return button == 0 && Pressed; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && s_TapStage == 2 && !s_Between; }
         public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key) || (key == KeyCode.Mouse0 && Pressed); }
 
         public static bool GetButtonDown(string buttonName)

@@ -19,7 +19,6 @@ namespace UnityEngine
         public static float fixedTime { get { return (float)Engine.s_FixedTime; } }
         public static float unscaledTime { get { return (float)Engine.s_Unscaled; } }
         public static float realtimeSinceStartup { get { return (float)Engine.s_Unscaled; } }
-        public static int frameCount { get { return Engine.s_Frame; } }
     }
 
     public static class Application
@@ -128,7 +127,6 @@ namespace UnityEngine
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return TryGet(key, 's', out string v) ? v : defaultValue; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
     }
 
@@ -163,7 +161,6 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 720;
         public static int height { get; set; } = 1280;
-        public static float dpi { get; set; } = 320f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 

@@ -25,9 +25,7 @@ namespace UnityEngine.SceneManagement
 
         public string name { get { return m_Data == null ? "" : m_Data.name; } }
         public int buildIndex { get { return m_Data == null ? -1 : m_Data.buildIndex; } }
-        public bool isLoaded { get { return m_Data != null && m_Data.loaded; } }
         public bool IsValid() { return m_Data != null; }
-        public GameObject[] GetRootGameObjects() { return m_Data == null ? new GameObject[0] : m_Data.roots.ToArray(); }
 
         public bool Equals(Scene other) { return m_Data == other.m_Data; }
         public override bool Equals(object obj) { return obj is Scene s && Equals(s); }
@@ -65,7 +63,6 @@ namespace UnityEngine.SceneManagement
         public static int sceneCount { get { return s_Loaded.Count; } }
 
         public static Scene GetActiveScene() { return new Scene(s_Active); }
-        public static Scene GetSceneAt(int index) { return new Scene(s_Loaded[index]); }
 
         public static Scene GetSceneByName(string name)
         {

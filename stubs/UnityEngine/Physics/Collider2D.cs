@@ -55,11 +55,6 @@ namespace UnityEngine
             return m_GameObject != null && WorldShape.Contains(point);
         }
 
-        public bool IsTouching(Collider2D collider)
-        {
-            return Physics2D.Touching(this, collider, ~0);
-        }
-
         public bool IsTouchingLayers()
         {
             return IsTouchingLayers(Physics2D.AllLayers);
@@ -67,7 +62,7 @@ namespace UnityEngine
 
         public bool IsTouchingLayers(int layerMask)
         {
-            return Physics2D.Touching(this, null, layerMask);
+            return Physics2D.Touching(this, layerMask);
         }
 
         protected void Changed() { m_Version++; }
@@ -177,7 +172,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetTotalPointCount() { return m_Points.Length; }
 
         public Vector2[] GetPath(int index)
         {
@@ -196,18 +190,6 @@ namespace UnityEngine
             while (paths.Count <= index) paths.Add(new Vector2[0]);
             paths[index] = points == null ? new Vector2[0] : (Vector2[])points.Clone();
             Store(paths);
-        }
-
-        /// <summary>A regular polygon of the given sides, scale and offset, as the only path.</summary>
-        public void CreatePrimitive(int sides, Vector2 scale, Vector2 offset)
-        {
-            Vector2[] pts = new Vector2[Math.Max(3, sides)];
-            for (int i = 0; i < pts.Length; i++)
-            {
-                double a = 2 * Math.PI * i / pts.Length;
-                pts[i] = new Vector2(offset.x + (float)Math.Cos(a) * scale.x * 0.5f, offset.y + (float)Math.Sin(a) * scale.y * 0.5f);
-            }
-            Store(new List<Vector2[]> { pts });
         }
 
         List<Vector2[]> AllPaths()

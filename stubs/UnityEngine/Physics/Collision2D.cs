@@ -20,20 +20,16 @@ namespace UnityEngine
         public Vector2 relativeVelocity { get { return m_RelativeVelocity; } }
         public bool enabled { get { return true; } }
         public ContactPoint2D[] contacts { get { return m_Contacts; } }
-        public int contactCount { get { return m_Contacts.Length; } }
-        public ContactPoint2D GetContact(int index) { return m_Contacts[index]; }
     }
 
     public struct ContactPoint2D
     {
         internal Vector2 m_Point, m_Normal, m_RelativeVelocity;
-        internal float m_Separation;
         internal Collider2D m_Collider, m_OtherCollider;
 
         public Vector2 point { get { return m_Point; } }
         /// <summary>Points away from the other collider, toward this one.</summary>
         public Vector2 normal { get { return m_Normal; } }
-        public float separation { get { return m_Separation; } }
         public Vector2 relativeVelocity { get { return m_RelativeVelocity; } }
         public Collider2D collider { get { return m_Collider; } }
         public Collider2D otherCollider { get { return m_OtherCollider; } }

@@ -80,8 +80,6 @@ namespace UnityEngine
         }
 
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return (s_LayerCollides[layer1] & (1 << layer2)) == 0; }
-        public static int GetLayerCollisionMask(int layer) { return s_LayerCollides[layer]; }
-        public static void SetLayerCollisionMask(int layer, int layerMask) { for (int i = 0; i < 32; i++) IgnoreLayerCollision(layer, i, (layerMask & (1 << i)) == 0); }
 
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2) { IgnoreCollision(collider1, collider2, true); }
 
@@ -90,8 +88,6 @@ namespace UnityEngine
             if (ignore) s_IgnoredPairs.Add(Key(collider1, collider2));
             else s_IgnoredPairs.Remove(Key(collider1, collider2));
         }
-
-        public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2) { return s_IgnoredPairs.Contains(Key(collider1, collider2)); }
 
         static bool PairAllowed(Collider2D a, Collider2D b)
         {
@@ -148,16 +144,6 @@ namespace UnityEngine
             return CastRay(start, len > 0f ? d / len : Vector2.zero, len, layerMask, minDepth, maxDepth);
         }
 
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return First(CastLine(start, end, layerMask, minDepth, maxDepth));
-        }
-
-        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return CastLine(start, end, layerMask, minDepth, maxDepth).ToArray();
-        }
-
         public static int LinecastNonAlloc(Vector2 start, Vector2 end, RaycastHit2D[] results, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
         {
             return Fill(CastLine(start, end, layerMask, minDepth, maxDepth), results);
@@ -202,16 +188,6 @@ namespace UnityEngine
             return hits;
         }
 
-        public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return First(CastBox(origin, size, angle, direction, distance, layerMask, minDepth, maxDepth));
-        }
-
-        public static RaycastHit2D[] BoxCastAll(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return CastBox(origin, size, angle, direction, distance, layerMask, minDepth, maxDepth).ToArray();
-        }
-
         public static int BoxCastNonAlloc(Vector2 origin, Vector2 size, float angle, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
         {
             return Fill(CastBox(origin, size, angle, direction, distance, layerMask, minDepth, maxDepth), results);
@@ -224,23 +200,15 @@ namespace UnityEngine
             return null;
         }
 
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            Shape2D dot = new Shape2D(new[] { new[] { point } }, false);
-            foreach (Collider2D c in s_Colliders.ToArray())
-                if (Candidate(c, layerMask, minDepth, maxDepth) && Shape2D.Overlap(dot, c.WorldShape, radius)) return c;
-            return null;
-        }
-
-        /// <summary>Touching = in contact at the last simulation step (other == null: any collider on layerMask).</summary>
-        internal static bool Touching(Collider2D c, Collider2D other, int layerMask)
+        /// <summary>Touching = in contact at the last simulation step with any collider on layerMask.</summary>
+        internal static bool Touching(Collider2D c, int layerMask)
         {
             if (c == null || !c.IsLive) return false;
             foreach (Contact k in s_Contacts.Values)
             {
                 Collider2D o = ReferenceEquals(k.a, c) ? k.b : ReferenceEquals(k.b, c) ? k.a : null;
                 if (o == null || !o.IsLive) continue;
-                if (other != null ? ReferenceEquals(o, other) : (layerMask & (1 << o.gameObject.layer)) != 0) return true;
+                if ((layerMask & (1 << o.gameObject.layer)) != 0) return true;
             }
             return false;
         }

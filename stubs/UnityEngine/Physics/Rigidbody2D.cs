@@ -6,9 +6,6 @@ namespace UnityEngine
 {
     public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
     public enum ForceMode2D { Force = 0, Impulse = 1 }
-    public enum RigidbodyInterpolation2D { None = 0, Interpolate = 1, Extrapolate = 2 }
-    public enum CollisionDetectionMode2D { None = 0, Discrete = 0, Continuous = 1 }
-    public enum RigidbodySleepMode2D { NeverSleep = 0, StartAwake = 1, StartAsleep = 2 }
 
     [Flags]
     public enum RigidbodyConstraints2D
@@ -28,19 +25,14 @@ namespace UnityEngine
         [SerializeField] float m_Mass = 1f;
         [NonSerialized] Vector2 m_Velocity;
         [NonSerialized] float m_AngularVelocity;
-        [SerializeField] bool m_UseAutoMass;
         public float gravityScale = 1f;
         public float drag;
         public float angularDrag = 0.05f;
         public RigidbodyConstraints2D constraints;
-        public RigidbodyInterpolation2D interpolation;
-        public CollisionDetectionMode2D collisionDetectionMode;
-        public RigidbodySleepMode2D sleepMode = RigidbodySleepMode2D.StartAwake;
-        public bool useFullKinematicContacts;
 
         [NonSerialized] Vector2 m_Force;
         [NonSerialized] float m_Torque;
-        [NonSerialized] bool m_Sleeping, m_HasMove, m_HasMoveRotation, m_MoveDriven, m_HasLast;
+        [NonSerialized] bool m_HasMove, m_HasMoveRotation, m_MoveDriven, m_HasLast;
         [NonSerialized] Vector2 m_MoveTarget, m_LastPos;
         [NonSerialized] float m_MoveRotationTarget;
         /// <summary>Velocity used for contacts this step (kinematic bodies: how far they really went).</summary>
@@ -60,23 +52,16 @@ namespace UnityEngine
         }
 
         public bool simulated { get { return m_Simulated; } set { m_Simulated = value; } }
-        public bool useAutoMass { get { return m_UseAutoMass; } set { m_UseAutoMass = value; } }
         public float mass { get { return m_Mass; } set { m_Mass = Math.Max(value, 1e-4f); } }
 
         public Vector2 velocity
         {
             get { return m_Velocity; }
-            set { m_Velocity = value; m_MoveDriven = false; if (value.sqrMagnitude > 0f) m_Sleeping = false; }
+            set { m_Velocity = value; m_MoveDriven = false; }
         }
 
         /// <summary>Degrees per second.</summary>
         public float angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
-
-        public bool freezeRotation
-        {
-            get { return (constraints & RigidbodyConstraints2D.FreezeRotation) != 0; }
-            set { constraints = value ? constraints | RigidbodyConstraints2D.FreezeRotation : constraints & ~RigidbodyConstraints2D.FreezeRotation; }
-        }
 
         public Vector2 position
         {
@@ -111,15 +96,11 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 worldCenterOfMass { get { return position; } }
-        public Vector2 centerOfMass { get { return Vector2.zero; } }
-
         public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
 
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
             if (m_BodyType != RigidbodyType2D.Dynamic) return;
-            m_Sleeping = false;
             if (mode == ForceMode2D.Impulse) m_Velocity += force / m_Mass;
             else m_Force += force;
         }
@@ -129,16 +110,8 @@ namespace UnityEngine
         public void AddTorque(float torque, ForceMode2D mode)
         {
             if (m_BodyType != RigidbodyType2D.Dynamic) return;
-            m_Sleeping = false;
             if (mode == ForceMode2D.Impulse) m_AngularVelocity += torque / inertia * Mathf.Rad2Deg;
             else m_Torque += torque;
-        }
-
-        public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force)
-        {
-            AddForce(force, mode);
-            Vector2 r = position - this.position;
-            AddTorque(r.x * force.y - r.y * force.x, mode);
         }
 
         /// <summary>Moves the body there at the next fixed step; the body gets the velocity of that move.</summary>
@@ -155,11 +128,6 @@ namespace UnityEngine
         }
 
         public void MoveRotation(Quaternion angle) { MoveRotation(angle.eulerAngles.z); }
-
-        public void Sleep() { m_Sleeping = true; m_Velocity = Vector2.zero; m_AngularVelocity = 0f; }
-        public void WakeUp() { m_Sleeping = false; }
-        public bool IsSleeping() { return m_Sleeping; }
-        public bool IsAwake() { return !m_Sleeping; }
 
         /// <summary>Usable by physics now: alive, active, in a loaded scene, simulated.</summary>
         internal bool IsLive
@@ -186,7 +154,7 @@ namespace UnityEngine
             Vector2 pos = start;
             float angle = rotation, startAngle = angle;
             bool turned = false;
-            if (m_BodyType == RigidbodyType2D.Dynamic && !m_Sleeping)
+            if (m_BodyType == RigidbodyType2D.Dynamic)
             {
                 m_Velocity += (Physics2D.gravity * gravityScale + m_Force / m_Mass) * dt;
                 if (m_Torque != 0f) m_AngularVelocity += m_Torque / inertia * Mathf.Rad2Deg * dt;
@@ -201,7 +169,7 @@ namespace UnityEngine
             }
             m_Force = Vector2.zero;
             m_Torque = 0f;
-            if (m_BodyType != RigidbodyType2D.Static && !m_Sleeping)
+            if (m_BodyType != RigidbodyType2D.Static)
             {
                 if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) m_Velocity.x = 0f;
                 if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) m_Velocity.y = 0f;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Animator, AnimatorStateInfo, RuntimeAnimatorController, StateMachineBehaviour (plain: records parameters, triggers and the current state; no clips play).
+// Stand-in for the Unity engine's Animator, AnimatorStateInfo, RuntimeAnimatorController, StateMachineBehaviour (plain: records parameters and the current state; no clips play).
 using System;
 using System.Collections.Generic;
 
@@ -29,14 +29,10 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal int m_Hash;
         internal float m_NormalizedTime;
         internal float m_Length;
         internal float m_Speed;
 
-        public bool IsName(string name) { return Animator.StringToHash(name) == m_Hash; }
-        public int shortNameHash { get { return m_Hash; } }
-        public int fullPathHash { get { return m_Hash; } }
         public float normalizedTime { get { return m_NormalizedTime; } }
         public float length { get { return m_Length; } }
         public float speed { get { return m_Speed; } }
@@ -45,17 +41,14 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        [NonSerialized] static readonly Dictionary<int, string> names = new Dictionary<int, string>();
         [NonSerialized] static readonly List<Animator> live = new List<Animator>();
         [NonSerialized] static bool hooked;
 
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
-        public bool applyRootMotion;
         [NonSerialized] readonly Dictionary<int, float> floats = new Dictionary<int, float>();
         [NonSerialized] readonly Dictionary<int, int> ints = new Dictionary<int, int>();
         [NonSerialized] readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
-        [NonSerialized] readonly HashSet<int> triggers = new HashSet<int>();
         [NonSerialized] int m_State;
         [NonSerialized] float m_Time;
 
@@ -82,31 +75,14 @@ namespace UnityEngine
         {
             uint f = 2166136261;
             foreach (char c in name ?? "") f = (f ^ c) * 16777619;
-            int h = (int)f;
-            lock (names) names[h] = name;
-            return h;
+            return (int)f;
         }
-
-        static string NameOf(int hash) { return names.TryGetValue(hash, out string n) ? n : hash.ToString(); }
-
-        // Last trigger set and not yet reset, for the host's display.
-        [NonSerialized] public string lastTrigger;
-        public string currentStateName { get { return m_State == 0 ? "" : NameOf(m_State); } }
-        public bool IsTriggerSet(string name) { return triggers.Contains(StringToHash(name)); }
 
         public bool isInitialized { get { return true; } }
-        public bool hasBoundPlayables { get { return runtimeAnimatorController != null; } }
-        public int layerCount { get { return 1; } }
 
-        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
-        public void SetTrigger(int id)
-        {
-            triggers.Add(id);
-            lastTrigger = NameOf(id);
-        }
-
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-        public void ResetTrigger(int id) { triggers.Remove(id); }
+        // No clips play here, so a trigger starts no transition.
+        public void SetTrigger(string name) { }
+        public void SetTrigger(int id) { }
         public void SetBool(string name, bool value) { bools[StringToHash(name)] = value; }
         public void SetBool(int id, bool value) { bools[id] = value; }
         public bool GetBool(string name) { return GetBool(StringToHash(name)); }
@@ -138,7 +114,6 @@ namespace UnityEngine
             }
         }
 
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTime = 0f) { Play(stateName, layer, normalizedTime); }
         public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTime = 0f) { Play(stateName, layer, fixedTime / StateLength); }
 
         public void SetTime(double time) { m_Time = (float)time; }
@@ -155,10 +130,8 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             float len = StateLength;
-            return new AnimatorStateInfo { m_Hash = m_State, m_Length = len, m_NormalizedTime = m_Time / len, m_Speed = speed };
+            return new AnimatorStateInfo { m_Length = len, m_NormalizedTime = m_Time / len, m_Speed = speed };
         }
-
-        public bool IsInTransition(int layerIndex) { return false; }
 
         float StateLength { get { return runtimeAnimatorController != null && runtimeAnimatorController.stateLength > 0f ? runtimeAnimatorController.stateLength : 1f; } }
 
@@ -182,7 +155,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Experimental.Director
 {
-    // Stand-in for the experimental Director namespace: the game only imports it.
+    // Stand-in for the experimental Director namespace: the game only imports it; this type keeps the namespace present.
     public struct PlayState
     {
     }

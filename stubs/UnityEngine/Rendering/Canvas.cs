@@ -14,30 +14,11 @@ namespace UnityEngine
     {
         public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
         public Camera worldCamera;
-        public float planeDistance = 100f;
-        public bool overrideSorting;
-        public bool pixelPerfect;
         public int sortingOrder;
         public int sortingLayerID;
         public float scaleFactor = 1f;
-        public float referencePixelsPerUnit = 100f;
 
         public string sortingLayerName { get { return SortingLayer.IDToName(sortingLayerID); } set { sortingLayerID = SortingLayer.NameToID(value); } }
-        public bool isRootCanvas { get { return rootCanvas == this; } }
-
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                for (Transform t = transform.parent; t != null; t = t.parent)
-                {
-                    Canvas c = t.GetComponent<Canvas>();
-                    if (c != null) root = c;
-                }
-                return root;
-            }
-        }
 
         public static void ForceUpdateCanvases()
         {
@@ -48,19 +29,14 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
     }
 
     public sealed class CanvasRenderer : Component
     {
         [SerializeField] Color m_Color = Color.white;
-        public bool cull;
 
         public void SetColor(Color color) { m_Color = color; }
         public Color GetColor() { return m_Color; }
-        public void SetAlpha(float alpha) { m_Color.a = alpha; }
-        public float GetAlpha() { return m_Color.a; }
     }
 
     public static class RectTransformUtility

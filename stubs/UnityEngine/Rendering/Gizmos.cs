@@ -20,9 +20,5 @@ namespace UnityEngine
         public static void DrawSphere(Vector3 center, float radius)
         {
         }
-
-        public static void DrawWireSphere(Vector3 center, float radius)
-        {
-        }
     }
 }

@@ -26,21 +26,19 @@ namespace UnityEngine
         }
     }
 
-    // Float, colour and texture properties by shader property id.
+    // Float and colour properties by shader property id.
     [Serializable]
     internal sealed class PropertyStore
     {
         public Dictionary<int, float> floats = new Dictionary<int, float>();
         public Dictionary<int, Color> colors = new Dictionary<int, Color>();
-        public Dictionary<int, Texture> textures = new Dictionary<int, Texture>();
 
         public PropertyStore Copy()
         {
             return new PropertyStore
             {
                 floats = new Dictionary<int, float>(floats),
-                colors = new Dictionary<int, Color>(colors),
-                textures = new Dictionary<int, Texture>(textures)
+                colors = new Dictionary<int, Color>(colors)
             };
         }
     }
@@ -67,10 +65,9 @@ namespace UnityEngine
 
         public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         public bool HasProperty(string name) { return HasProperty(Shader.PropertyToID(name)); }
-        public bool HasProperty(int id) { return m_Props.floats.ContainsKey(id) || m_Props.colors.ContainsKey(id) || m_Props.textures.ContainsKey(id); }
+        public bool HasProperty(int id) { return m_Props.floats.ContainsKey(id) || m_Props.colors.ContainsKey(id); }
         public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
         public float GetFloat(int id) { return m_Props.floats.TryGetValue(id, out float v) ? v : 0f; }
         public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
@@ -81,15 +78,11 @@ namespace UnityEngine
         public Color GetColor(int id) { return m_Props.colors.TryGetValue(id, out Color c) ? c : Color.white; }
         public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
         public void SetColor(int id, Color value) { m_Props.colors[id] = value; }
-        public Texture GetTexture(string name) { return m_Props.textures.TryGetValue(Shader.PropertyToID(name), out Texture t) ? t : null; }
-        public void SetTexture(string name, Texture value) { m_Props.textures[Shader.PropertyToID(name)] = value; }
     }
 
     public sealed class MaterialPropertyBlock
     {
         internal PropertyStore m_Props = new PropertyStore();
-
-        public bool isEmpty { get { return m_Props.floats.Count + m_Props.colors.Count + m_Props.textures.Count == 0; } }
 
         public void Clear() { m_Props = new PropertyStore(); }
         public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
@@ -100,6 +93,5 @@ namespace UnityEngine
         public Color GetColor(int id) { return m_Props.colors.TryGetValue(id, out Color c) ? c : Color.clear; }
         public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
         public void SetColor(int id, Color value) { m_Props.colors[id] = value; }
-        public void SetTexture(string name, Texture value) { m_Props.textures[Shader.PropertyToID(name)] = value; }
     }
 }

@@ -130,9 +130,6 @@ namespace UnityEngine
 
             // The old name of remainingLifetime, which the game uses.
             public float lifetime { get { return remainingLifetime; } set { remainingLifetime = value; } }
-            public Vector3 startSize3D { get { return new Vector3(startSize, startSize, startSize); } }
-            public Color32 GetCurrentColor(ParticleSystem system) { return startColor; }
-            public float GetCurrentSize(ParticleSystem system) { return startSize; }
         }
 
         public struct MainModule
@@ -146,7 +143,6 @@ namespace UnityEngine
             public MinMaxCurve startLifetime { get { return s.m_StartLifetime; } set { s.m_StartLifetime = value; } }
             public MinMaxCurve startSpeed { get { return s.m_StartSpeed; } set { s.m_StartSpeed = value; } }
             public MinMaxCurve startSize { get { return s.m_StartSize; } set { s.m_StartSize = value; } }
-            public MinMaxCurve startRotation { get { return s.m_StartRotation; } set { s.m_StartRotation = value; } }
             public MinMaxGradient startColor { get { return s.m_StartColor; } set { s.m_StartColor = value; } }
             public int maxParticles { get { return s.m_MaxParticles; } set { s.m_MaxParticles = value; } }
         }
@@ -224,9 +220,7 @@ namespace UnityEngine
         public float duration { get { return m_Duration; } }
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
 
-        public int particleCount { get { return particles.Count; } }
         public bool isPlaying { get { return playing && !paused; } }
-        public bool isStopped { get { return !playing && particles.Count == 0; } }
         public bool isEmitting { get { return playing && !paused && (m_Loop || m_Time < m_Duration); } }
         public float time { get { return m_Time; } set { m_Time = value; } }
 

@@ -13,7 +13,6 @@ namespace UnityEngine
         [NonSerialized] MaterialPropertyBlock m_Block;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isVisible { get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; } }
 
         // Reading material gives this renderer its own copy of the shared material, like Unity.
         public Material material

@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine's Texture, Texture2D and TextureFormat (working: keeps its pixels; ReadPixels reads a blank screen).
 using System;
-using System.IO;
-using System.IO.Compression;
 
 namespace UnityEngine
 {
@@ -112,60 +110,6 @@ namespace UnityEngine
                     if (destX + i < m_Width && destY + j < m_Height) SetPixel(destX + i, destY + j, Color.black);
                 }
             }
-        }
-
-        // A real PNG (8-bit RGBA, no filtering) of the kept pixels.
-        public byte[] EncodeToPNG()
-        {
-            var raw = new MemoryStream();
-            for (int y = m_Height - 1; y >= 0; y--)
-            {
-                raw.WriteByte(0);
-                for (int x = 0; x < m_Width; x++)
-                {
-                    Color32 c = m_Pixels[y * m_Width + x];
-                    raw.Write(new[] { c.r, c.g, c.b, c.a }, 0, 4);
-                }
-            }
-            var zipped = new MemoryStream();
-            using (var z = new ZLibStream(zipped, CompressionLevel.Fastest, true)) raw.WriteTo(z);
-            var png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-            byte[] ihdr = new byte[13];
-            BigEndian(ihdr, 0, (uint)m_Width);
-            BigEndian(ihdr, 4, (uint)m_Height);
-            ihdr[8] = 8;
-            ihdr[9] = 6;
-            Chunk(png, "IHDR", ihdr);
-            Chunk(png, "IDAT", zipped.ToArray());
-            Chunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        static void BigEndian(byte[] b, int at, uint v)
-        {
-            b[at] = (byte)(v >> 24);
-            b[at + 1] = (byte)(v >> 16);
-            b[at + 2] = (byte)(v >> 8);
-            b[at + 3] = (byte)v;
-        }
-
-        static void Chunk(Stream s, string type, byte[] data)
-        {
-            byte[] head = new byte[8];
-            BigEndian(head, 0, (uint)data.Length);
-            for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
-            s.Write(head, 0, 8);
-            s.Write(data, 0, data.Length);
-            uint crc = 0xFFFFFFFF;
-            for (int i = 4; i < 8 + data.Length; i++)
-            {
-                crc ^= i < 8 ? head[i] : data[i - 8];
-                for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xEDB88320 & (uint)-(int)(crc & 1));
-            }
-            byte[] tail = new byte[4];
-            BigEndian(tail, 0, ~crc);
-            s.Write(tail, 0, 4);
         }
     }
 }

@@ -94,6 +94,5 @@ namespace UnityEngine
 
         public static bool IsValid(int id) { return id >= 0 && id < layerNames.Count; }
         public static int GetLayerValueFromID(int id) { return id; }
-        public static int GetLayerValueFromName(string name) { return layerNames.IndexOf(name); }
     }
 }

@@ -30,15 +30,6 @@ namespace UnityEngine
 
         public static float value { get { return Range(0f, 1f); } }
 
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double a = rng.NextDouble() * Math.PI * 2, r = Math.Sqrt(rng.NextDouble());
-                return new Vector2((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r));
-            }
-        }
-
         public static Vector3 onUnitSphere
         {
             get
