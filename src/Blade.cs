@@ -58,7 +58,7 @@ public class Blade : MonoBehaviour
     }
 
     /// <summary>
-    /// Copies only move and drop times from the selected blade. MaxHealth keeps this blade's value.
+    /// Copies move and drop times and max health from the selected blade.
     /// </summary>
     public virtual void InitBlade()
     {

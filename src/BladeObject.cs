@@ -63,9 +63,9 @@ public class BladeObject : SaveableScriptableObject
     {
         get
         {
-            // Without a prefab this returns null, even if a sprite was assigned.
+            // Without a prefab this returns the assigned sprite, which may be null.
             if (BladePrefab == null)
-                return null;
+                return bladeSprite;
 
             // Falls back to the prefab's SpriteRenderer sprite and caches it in the field.
             if (bladeSprite == null)

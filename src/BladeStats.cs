@@ -51,5 +51,6 @@ public class BladeStats
     {
         moveTime = _stats.moveTime;
         dropTime = _stats.dropTime;
+        maxHealth = _stats.maxHealth;
     }
 }

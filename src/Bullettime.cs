@@ -97,8 +97,15 @@ public class Bullettime : MonoBehaviour
 
             if (currentDuration >= wholeDuration)
             {
-                // When the freeze ends, a 0.1 second slow motion eases back to normal speed.
-                StartBulletTime(0.1f);
+                // When the freeze ends, a 0.1 second slow motion eases back to normal speed, or
+                // without smoothUnfreeze the speed is normal at once.
+                if (smoothUnfreeze)
+                    StartBulletTime(0.1f);
+                else
+                {
+                    freeze = false;
+                    Time.timeScale = endScale;
+                }
             }
         }
         else

@@ -59,6 +59,11 @@ public class ComboManager : MonoBehaviour
         RebuildLocalization();
     }
 
+    void OnDestroy ()
+    {
+        LocalizationManager.OnLocalizeEvent -= RebuildLocalization;
+    }
+
     void RebuildLocalization()
     {
         localizedCombosTexts = new string[combosLocalizationTags.Length];
@@ -143,8 +148,8 @@ public class ComboManager : MonoBehaviour
             // text.
             length -= 2;//first combo = start slashing
 
-            int width = combosColor.Length;
-            // Always resolves to the last color. For example, 4 colors give index 3.
+            // The color follows the combo count like the text, clamped to the last color.
+            int width = length;
             width = Mathf.Clamp(width, 0, combosColor.Length - 1);
             length = Mathf.Clamp(length, 0, localizedCombosTexts.Length - 1);
 
@@ -170,5 +175,6 @@ public class ComboManager : MonoBehaviour
         {
             OnCombo(ComboInfo.ComboType.CONSECUTIVE_CUTS, _slicedObject.Position);
         }
+        previouslySlicedObjectID = _slicedObject.SlicedSprite.ParentInstanceID;
     }
 }

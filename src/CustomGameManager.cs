@@ -167,13 +167,14 @@ public class CustomGameManager : MonoBehaviour
         {
             // Each read of this property takes a new object from the pool instead of returning the
             // prefab. The serialized prefab is returned only when the spawned object has no
-            // SlicedSprite.
+            // SlicedSprite, and null when the pool gives no object.
             var instance = SlicesPool.FastSpawn(Vector3.zero, Quaternion.identity, null);
 
             if (instance == null)
             {
                 Debug.LogError("SlicedSpritePrefab gameObject NULL");
                 Debug.Break();
+                return null;
             }
 
             SlicedSprite script = instance.GetComponent<SlicedSprite>();
@@ -300,7 +301,8 @@ public class CustomGameManager : MonoBehaviour
         instance = this;
 
         // This keeps the loading window open until CloseTutorialAndStartGame releases it.
-        SceneLoader.Instance.interuptLoadingWindowClose = true;
+        if (SceneLoader.Instance != null)
+            SceneLoader.Instance.interuptLoadingWindowClose = true;
         SceneLoader.OnLevelLoaded += Initialize;
     }
 
@@ -373,8 +375,9 @@ public class CustomGameManager : MonoBehaviour
         InitStarsModule();
         InitColorizeModule();
 
-        // These static events are unsubscribed only in StopModules. Calling InitModules again
-        // without StopModules first would register the handlers twice and double-count the stats.
+        // These static events are unsubscribed in StopModules, which also runs on destroy. Calling
+        // InitModules again without StopModules first would register the handlers twice and
+        // double-count the stats.
         ShootingTarget.OnTargetHit += OnTargetHit;
         ComboManager.OnComboFired += OnCombo;
         SpriteSlicer2D.OnSpriteSliced += OnCut;
@@ -1298,6 +1301,7 @@ public class CustomGameManager : MonoBehaviour
     private void OnDestroy()
     {
         SceneLoader.OnLevelLoaded -= Initialize;
+        StopModules();
 
         instance = null;
     }

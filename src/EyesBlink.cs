@@ -7,11 +7,18 @@ public class EyesBlink : MonoBehaviour
     [SerializeField]
     UnityEngine.Animator _anim = null;
 
+    CoroutineHandle blinkHandle;
+
     // Use this for initialization
     void Start()
     {
-        // Triggers a blink every five seconds with no end time.
-        Timing.CallPeriodically(float.PositiveInfinity, 5f, Blink);
+        // Triggers a blink every five seconds until this object is destroyed.
+        blinkHandle = Timing.CallPeriodically(float.PositiveInfinity, 5f, Blink);
+    }
+
+    void OnDestroy()
+    {
+        Timing.KillCoroutines(blinkHandle);
     }
     void Blink()
     {

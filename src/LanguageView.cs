@@ -5,8 +5,8 @@ using System.Collections.Generic;
 public class LanguageView : MonoBehaviour {
 
     /// <summary>
-    /// Fixed count that sizes the code cache and sets where cycling wraps back to the first
-    /// language.
+    /// The count of languages the game ships with; the code cache and the cycle follow the
+    /// project's language list.
     /// </summary>
     private const int langaugeNum = 11;
 
@@ -20,7 +20,7 @@ public class LanguageView : MonoBehaviour {
     public void Start() {
         languages = I2.Loc.LocalizationManager.GetAllLanguages();
 
-        codes = new string[langaugeNum];
+        codes = new string[languages.Count];
 
         idCurrent = languages.IndexOf(I2.Loc.LocalizationManager.CurrentLanguage);
         labelLangCurrent.text = GetCode(idCurrent);
@@ -28,7 +28,7 @@ public class LanguageView : MonoBehaviour {
 
     public void Cycle_OnClick() {
         idCurrent++;
-        if (idCurrent >= langaugeNum) {
+        if (idCurrent >= languages.Count) {
             idCurrent = 0;
         }
 

@@ -43,12 +43,11 @@ public class MySwitch : MonoBehaviour {
 
     private void EnableSwitch() {
 
-        // Kill(true) jumps the running tweens to their end values before the new ones are added.
+        // Kill(true) jumps the running tweens to their end values before a new sequence takes the new ones.
         if (switchSequence != null) {
             switchSequence.Kill(true);
-        } else {
-            switchSequence = DOTween.Sequence();
         }
+        switchSequence = DOTween.Sequence();
 
         isEnabled = true;
 
@@ -82,9 +81,8 @@ public class MySwitch : MonoBehaviour {
 
         if (switchSequence != null) {
             switchSequence.Kill(true);
-        } else {
-            switchSequence = DOTween.Sequence();
         }
+        switchSequence = DOTween.Sequence();
 
         isEnabled = false;
 

@@ -191,6 +191,9 @@ public class OutOfReachModule : MonoBehaviour
     private void OnDrawGizmos()
     {
 
+        if (bounds == null)
+            return;
+
         Gizmos.color = Color.blue;
         Gizmos.DrawWireCube(bounds.transform.position, boundingBox.extents * 2);
 

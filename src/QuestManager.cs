@@ -114,9 +114,8 @@ public class QuestManager : MonoBehaviour
     [ContextMenu("Reset all saves")]
     public void ResetAllSaves()
     {
-        // Loops over the enabled count but indexes the full array, so it resets the first that
-        // many configured quests.
-        for (int i = 0; i < Quests.Length; i++)
+        // Every configured quest is reset, disabled ones included.
+        for (int i = 0; i < quests.Length; i++)
         {
             quests[i].ResetData();
         }

@@ -50,8 +50,8 @@ public class QuestUiButton : MonoBehaviour
     bool prizeUnlocked = false;
 
     /// <summary>
-    /// LockPrize resets the row first; then the first star index met while a prize is waiting shows
-    /// that level's reward.
+    /// LockPrize resets the row first; then the first level whose prize is waiting shows its
+    /// reward.
     /// </summary>
     public void Refresh()
     {
@@ -61,7 +61,7 @@ public class QuestUiButton : MonoBehaviour
         // Expects at least as many quest levels as stars, one per level.
         for (int i = 0; i < stars.Length; i++)
         {
-            if (prizeUnlocked == false && attachedQuest.ShouldBeCollected)
+            if (prizeUnlocked == false && attachedQuest.questLevels[i].ShouldBeCollected)
             {
                 attachedQuestLevel = attachedQuest.questLevels[i];
                 UnlockPrize();
@@ -135,7 +135,7 @@ public class QuestUiButton : MonoBehaviour
 
         else if (waitForParticlesCoroutine == null)
         {
-            StartCoroutine(WaitForParticles());
+            waitForParticlesCoroutine = StartCoroutine(WaitForParticles());
         }
     }
 
@@ -147,7 +147,7 @@ public class QuestUiButton : MonoBehaviour
     {
         for (int i = 0; i < stars.Length; i++)
         {
-            if (attachedQuest.ShouldBeCollected)
+            if (attachedQuest.questLevels[i].ShouldBeCollected)
             {
                 getPrizeParticles.Play();
                 attachedQuest.CollectPrize();

@@ -27,11 +27,10 @@ public class SaveableScriptableObject : ScriptableObject
                 return string.Empty;
             }
             // An existing suffix is removed before it is added again, so repeated reads do not
-            // stack "_save". Remove cuts 5 characters from the first underscore, so a token with
-            // an earlier underscore loses different characters.
+            // stack "_save".
             if (saverToken.Contains("_save"))
             {
-                saverToken = saverToken.Remove(saverToken.IndexOf("_"), 5);
+                saverToken = saverToken.Remove(saverToken.IndexOf("_save"), 5);
             }
             // Characters that are not allowed in file names, and spaces, become underscores.
             var invalids = System.IO.Path.GetInvalidFileNameChars();

@@ -69,17 +69,23 @@ public class Saver : MonoBehaviour {
 
 
 		file = File.Create(Application.persistentDataPath + "/" + saverToken);
-        bf.Serialize(file, saveValues);
-		file.Close ();
+		try {
+			bf.Serialize(file, saveValues);
+		} finally {
+			file.Close ();
+		}
 	}
 
 	public T Load<T>(string saverToken, T defaultValue = default(T)) {
 		if(File.Exists(Application.persistentDataPath + "/" + saverToken)) {
 
 			file = File.Open(Application.persistentDataPath + "/" + saverToken, FileMode.Open);
-			T tempValue = (T)bf.Deserialize(file);
-		
-			file.Close();
+			T tempValue;
+			try {
+				tempValue = (T)bf.Deserialize(file);
+			} finally {
+				file.Close();
+			}
 
 			return tempValue;
 		}

@@ -175,9 +175,9 @@ public class SceneLoader : MonoBehaviour
 
         memoryAsync.allowSceneActivation = true;
 
-        // One physics step lets activation go ahead before the scene is looked up by name in
-        // OnLoaded.
-        yield return new WaitForFixedUpdate();
+        // Physics steps let activation finish before the scene is looked up by name in OnLoaded.
+        while (!memoryAsync.isDone)
+            yield return new WaitForFixedUpdate();
 
         memoryAsync = null;
 
@@ -242,7 +242,8 @@ public class SceneLoader : MonoBehaviour
 
     private IEnumerator ClosePopup()
     {
-        while (interuptLoadingWindowClose)
+        // A load in progress keeps the window open until its scene is in.
+        while (interuptLoadingWindowClose || isChangingScene)
         {
             yield return null;
         }
@@ -307,8 +308,13 @@ public class SceneLoader : MonoBehaviour
             sceneInMemory = string.Empty;
         }
 
+        // A stopped load gives back the time scale and the changing flag that it set.
         if (normalLoadCoroutine != null)
+        {
             StopCoroutine(normalLoadCoroutine);
+            Time.timeScale = 1f;
+            isChangingScene = false;
+        }
 
         normalAsync = null;
 

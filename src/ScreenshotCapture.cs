@@ -13,7 +13,7 @@ public class ScreenshotCapture : MonoBehaviour {
     private Texture2D watermark;
 
     /// <summary>
-    /// Static, so every shot overwrites the single shared capture.
+    /// Static, so every shot replaces the single shared capture, which is destroyed.
     /// </summary>
     private static Texture2D currentScreen;
 
@@ -40,7 +40,10 @@ public class ScreenshotCapture : MonoBehaviour {
     }
 
     IEnumerator TakeScreenShotInFrame(bool withWatermark = false) {
-        // RGB24 has no alpha channel, and the last argument makes the texture linear.
+        // The previous capture is released first. RGB24 has no alpha channel, and the last
+        // argument makes the texture linear.
+        if (currentScreen != null)
+            Destroy(currentScreen);
         currentScreen = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false, true);
 
         // ReadPixels must run after rendering has finished, hence the wait until the end of the
@@ -80,8 +83,8 @@ public class ScreenshotCapture : MonoBehaviour {
 
         var watermarkPosX = 0;
         var watermarkPosY = 0;
-        for (var x = watermarkPosX; x < background.width; ++x) {
-            for (var y = watermarkPosY; y < background.height; ++y) {
+        for (var x = watermarkPosX; x < Mathf.Min(background.width, watermarkPosX + watermark.width); ++x) {
+            for (var y = watermarkPosY; y < Mathf.Min(background.height, watermarkPosY + watermark.height); ++y) {
                 var bg = background.GetPixel(x, y);
                 var wm = watermark.GetPixel(x - watermarkPosX, y - watermarkPosY);
                 var final_color = Color.Lerp(bg, wm, wm.a / 1.0f);

@@ -69,8 +69,8 @@ public class ShootingTarget : MonoBehaviour
     {
         get
         {
-            // The flag only ever turns true here; once set, later checks keep returning true even
-            // if the module is disabled.
+            // Worked out again on each check, so a disabled module or layer turns it off.
+            shootingModuleEnabled = false;
             if (ModuleBase<ShootingModule>.Instance)
             {
                 if (ModuleBase<ShootingModule>.Instance.IsModuleEnabled)

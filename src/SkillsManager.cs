@@ -68,6 +68,7 @@ public class SkillsManager : MonoBehaviour
 
     private void OnDestroy()
     {
+        CustomGameManager.OnModulesInitialized -= StartGameIfPopupClosed;
         instance = null;
     }
 }

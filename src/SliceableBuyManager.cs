@@ -50,4 +50,8 @@ public class SliceableBuyManager : MonoBehaviour {
 
         Reinitialize();
     }
+
+    private void OnDestroy() {
+        GameManager.OnGameFinished -= Reinitialize;
+    }
 }

@@ -607,7 +607,7 @@ public class SliceableObject : MonoBehaviour , ISliceable
         {
             particlesPool.Prefab = particlesPrefab.gameObject;
         }
-        if (useSpriteColorForSplash)
+        if (useSpriteColorForSplash && particlesPrefab != null)
         {
             // The splash colour becomes the sprite's average colour.
             particlesPrefab.startColor = GetColor();

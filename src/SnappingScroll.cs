@@ -176,8 +176,8 @@ public class SnappingScroll : MonoBehaviour, IDragHandler, IEndDragHandler, IScr
         for (int i = 0; i < elements.Count; i++) {
             // Compared by reference through object, not by Equals.
             if ((object)elements[i] == (object)element) {
-                ScrollToElement (i);
                 currentIndex = i;
+                ScrollToElement (i);
             } else {
                 elements[i].SendToBack (1);
             }
@@ -201,8 +201,8 @@ public class SnappingScroll : MonoBehaviour, IDragHandler, IEndDragHandler, IScr
        
         if (!centerSelectedItems) {
         
-            // With 5 elements, index 2 gives 0.5.
-            float normalizedPos = ((float)elementIndex / (float)(elements.Count-1));
+            // With 5 elements, index 2 gives 0.5; a single element sits at 0.
+            float normalizedPos = elements.Count > 1 ? ((float)elementIndex / (float)(elements.Count-1)) : 0f;
 
             scrollVector *= normalizedPos;
             if (scrollTween != null)

@@ -112,10 +112,9 @@ public class SpawnModule : MonoBehaviour
             int _index = currentIndex;
             _sliceToSpawn = sliceables[_index];
             currentIndex++;
-            // 16 / Count is integer division: with 5 items it is 3, so difficulty 7 allows indexes
-            // 0 to 1. Over 16 items it becomes 0 and the float division yields infinity, which
-            // FloorToInt does not map to a usable limit.
-            int _difficulty = Mathf.FloorToInt(BladesManager.Instance.CurrentDifficulty / (float)(16 / sliceables.Count));
+            // 16 / Count is integer division, at least 1: with 5 items it is 3, so difficulty 7
+            // allows indexes 0 to 1. Over 16 items the limit is the difficulty itself.
+            int _difficulty = Mathf.FloorToInt(BladesManager.Instance.CurrentDifficulty / (float)Mathf.Max(1, 16 / sliceables.Count));
             currentIndex = Mathf.Clamp(currentIndex, 0, sliceables.Count);
             // The index wraps to 0 once it reaches the difficulty limit or the end of the list, so
             // the ordered sequence only cycles through the first few items.

@@ -24,7 +24,7 @@ public class TweenRotate : TweenBase
     {
         // Combos and slices only move this object after the first cut of the round.
         if (CutModule.firstCutDone)
-            Execute();
+            HardRotate();
     }
 
     void SpriteSliced(SpriteSlicer2DSliceInfo sprite)
@@ -53,7 +53,7 @@ public class TweenRotate : TweenBase
 
             Vector3 shakeDegree = Vector3.forward * Random.Range(5, 10) * rnd;
 
-            this.transform.DOPunchRotation(shakeDegree, 1, 5);
+            _tween = this.transform.DOPunchRotation(shakeDegree, 1, 5);
         }
     }
 
@@ -77,7 +77,7 @@ public class TweenRotate : TweenBase
 
             Vector3 shakeDegree = Vector3.forward * Random.Range(0, 2) * rnd;
 
-            this.transform.DOPunchRotation(shakeDegree, 0.75f, 5);
+            _tween = this.transform.DOPunchRotation(shakeDegree, 0.75f, 5);
         }
     }
 

@@ -129,11 +129,15 @@ public class UnityAdsController : MonoBehaviour
         };
 
         Advertisement.Show(zoneId, options);
-        // If the app has not paused 4.75 seconds after Show, the end event fires with false.
+        // If the app has not paused and no result came 4.75 seconds after Show, the loader
+        // closes and the end event fires with false.
         yield return new WaitForSecondsRealtime(4.75f);
 
         if (!paused)
+        {
+            WindowManager.Instance.CloseLoader();
             OnAdEnded.SafeCall(false);
+        }
     }
 
 	/// <summary>
@@ -162,6 +166,8 @@ public class UnityAdsController : MonoBehaviour
                 break;
         }
 
+        // The result ends the show, so ShowDelayed's timeout stays quiet.
+        paused = true;
         StartCoroutine(CloseDelayed());
     }
 }

@@ -59,6 +59,7 @@ public class WiggleModule : MonoBehaviour
         this.onCollisionPunchDuration = other.onCollisionPunchDuration;
         this.onCollisionVibratio = other.onCollisionVibratio;
         this.onCollisionElasticity = other.onCollisionElasticity;
+        this.collisionVelocityTreshold = other.collisionVelocityTreshold;
         this.prevScale = other.prevScale;
         this.currentHitLimit = 0;
         this.wobbleHitLimit = other.wobbleHitLimit;
@@ -81,8 +82,8 @@ public class WiggleModule : MonoBehaviour
         // a mid-punch value.
         KillTween();
     
-        int rnd = Random.Range(-1, 1);
-        int rnd2 = Random.Range(-1, 1);
+        int rnd = Random.Range(0, 2) * 2 - 1;
+        int rnd2 = Random.Range(0, 2) * 2 - 1;
         prevScale = this.transform.localScale;
         currentTween = this.transform.DOPunchScale(new Vector3(Random.Range(randomXOnCollision.x, randomXOnCollision.y) * rnd, Random.Range(randomYOnCollision.x, randomYOnCollision.y) * rnd2, 0), onCollisionPunchDuration, onCollisionVibratio, onCollisionElasticity).OnComplete(KillTween);
     }

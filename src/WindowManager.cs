@@ -95,8 +95,8 @@ public class WindowManager : MonoBehaviour
             }
 
             // Destroyed windows left on the stack compare equal to null in Unity, so they are
-            // popped until a live one is found.
-            while (true)
+            // popped until a live one is found or the stack is empty.
+            while (openedWindows.Count > 0)
             {
                 Window window = openedWindows.Peek();
                 if (window != null)

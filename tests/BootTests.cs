@@ -20,4 +20,15 @@ public class BootTests
         Assert.Contains("money 40, blade " + BladesManager.Instance.Blades[1].BladeName, shown);
         Assert.Equal(0, UnityEngine.PlayerPrefs.GetInt("soundEnabled", 1));
     }
+
+    [Fact]
+    public void SaverTokenKeepsItsNameOverRepeatedReads()
+    {
+        using var run = new TestHost();
+        run.Run("wait 2");
+        BladeObject blade = BladesManager.Instance.Blades[0];
+        blade.SaverToken = "Kitchen Knife";
+        Assert.Equal("Kitchen_Knife_save", blade.SaverToken);
+        Assert.Equal("Kitchen_Knife_save", blade.SaverToken);
+    }
 }

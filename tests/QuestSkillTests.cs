@@ -54,6 +54,14 @@ public class QuestSkillTests
         mouse.CollectPrize();
         mouse.IncrementByOne();
         Assert.Equal(1, mouse.questLevels[1].hitCount);
+
+        // The second level's prize is the one shown and collected.
+        for (int i = 0; i < 4; i++)
+            mouse.IncrementByOne();
+        int money = MoneyManager.Instance.MoneyAmount;
+        Assert.Contains("| 25 | Mouse hunter |", run.Run("click Quests Press", "wait 1", "show"));
+        run.Run("click RewardButton Press", "wait 1");
+        Assert.Equal(money + 25, MoneyManager.Instance.MoneyAmount);
     }
 
     [Fact]

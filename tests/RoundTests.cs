@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using S = CustomGameManager.GameStates;
@@ -85,6 +86,26 @@ public class RoundTests
         CutAt(-4 + x);
         Assert.Equal(combos, string.Join(" ", fired));
         Assert.Equal(fired.Count > 1, run.Run("show").Contains("[ComboText]"));
+    }
+
+    [Fact]
+    public void ExitToMenuLeavesTheNextRoundOneSetOfStatHandlers()
+    {
+        using var run = Round();
+        run.Run("key Escape", "wait 2", "click Mode0 Press", "wait 1", "click PlayLevel Press");
+        run.Run(Tutorial);
+        Assert.Single(ComboManager.OnComboFired.GetInvocationList(), d => d.Target is CustomGameManager);
+    }
+
+    [Fact]
+    public void BackPopsDestroyedWindowsThenAsksToQuit()
+    {
+        using var run = new TestHost();
+        run.Run("wait 2", "click Knives Press", "wait 1");
+        Object.Destroy(GameHost.Walk().First(t => t.name == "Knives" && t.GetComponent<Window>()).gameObject);
+        string log = run.Run("wait 0.1", "key Escape", "wait 0.1", "key Escape", "wait 1", "show");
+        Assert.DoesNotContain("Exception", log);
+        Assert.Contains("[CloseApp]", log);
     }
 
     [Fact]

@@ -45,6 +45,13 @@ public class SettingsAdsTests
         run.Run("wait 2", "click Settings Press", "wait 1");
         Assert.False(MasterAudio.MixerMuted || MasterAudio.PlaylistsMuted);
         Assert.Equal(0, PlayerPrefs.GetInt("tutorialEnabled", -1));
+
+        // A second toggle plays its own sequence: the "no" icon fades in only after the slide.
+        run.Run("click Sound Press", "wait 1", "click Sound Press", "wait 0.2");
+        var no = GameHost.Walk().First(t => t.name == "No" && t.parent.parent.name == "Sound").GetComponent<UnityEngine.UI.Image>();
+        Assert.Equal(0f, no.color.a, 2);
+        run.Run("wait 1");
+        Assert.Equal(1f, no.color.a, 2);
     }
 
     [Fact]
@@ -91,7 +98,8 @@ public class SettingsAdsTests
         ScreenshotCapture.Instance.TakeScreenShot(true);
         run.Run("wait 0.02");
         Assert.Equal(alpha, shot.GetPixel(0, 0).r, 2);
-        Assert.Equal(alpha, shot.GetPixel(700, 1200).g, 2);
+        Assert.Equal(alpha, shot.GetPixel(mark.width - 1, mark.height - 1).g, 2);
+        Assert.Equal(0f, shot.GetPixel(700, 1200).g, 2);
     }
 
     [Fact]

@@ -65,7 +65,8 @@ public class ShopTests
         Assert.True(Open("NotEnoughCoins"));
         Assert.True(BladesManager.Instance.Blades[2].IsLocked);
         Assert.Contains("blade Kitchen Knife", run.Run("click Ok Press", "click Knife_00 Press", "show"));
-        Assert.Contains("blade Cleaver", run.Run("click Knife_01 Press", "show"));
+        Assert.Contains("| < | > | Cleaver |", run.Run("click Knife_01 Press", "show"));
+        Assert.Contains("blade Cleaver", run.Run("show"));
 
         run.Boot();
         Assert.Contains("money 2, blade Cleaver", run.Run("wait 2", "show"));

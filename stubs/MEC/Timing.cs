@@ -8,7 +8,7 @@ namespace MEC
 {
     public struct CoroutineHandle
     {
-        private readonly int id;
+        internal readonly int id;
 
         internal CoroutineHandle(int id)
         {
@@ -23,6 +23,7 @@ namespace MEC
         /// <summary>A running coroutine: the next time it runs and what it does then (false when it is done).</summary>
         private class Routine
         {
+            public int id;
             public float waitLeft;
             public Func<Routine, bool> step;
         }
@@ -41,7 +42,7 @@ namespace MEC
         public static CoroutineHandle CallPeriodically(float timeframe, float period, Action action, Action onDone = null)
         {
             float timeLeft = timeframe;
-            Routine routine = new Routine { waitLeft = period };
+            Routine routine = new Routine { id = ++lastId, waitLeft = period };
             routine.step = r =>
             {
                 timeLeft -= period;
@@ -59,7 +60,13 @@ namespace MEC
                 return true;
             };
             routines.Add(routine);
-            return new CoroutineHandle(++lastId);
+            return new CoroutineHandle(routine.id);
+        }
+
+        /// <summary>Stops the coroutine of <paramref name="handle"/>; its onDone is not called.</summary>
+        public static void KillCoroutines(CoroutineHandle handle)
+        {
+            routines.RemoveAll(r => r.id == handle.id);
         }
 
         private static void Update()
