@@ -91,6 +91,10 @@ public class Bullettime : MonoBehaviour
             return;
         }
 
+        // A paused game keeps its time scale of 0 until it resumes.
+        if (GameManager.CurrentGameState == GameManager.GameState.PAUSED)
+            return;
+
         if(freeze == true)
         {
             currentDuration += Time.unscaledDeltaTime;
@@ -119,11 +123,13 @@ public class Bullettime : MonoBehaviour
         }
            
         
-        // Snaps to exactly 1 and ends the effect, so the ease cannot overshoot.
+        // Snaps to exactly 1 and ends the effect, so the ease cannot overshoot. A freeze that a
+        // resume already brought back to normal speed ends with it.
         if(Time.timeScale >= endScale)
         {
             Time.timeScale = endScale;
             bulletTime = false;
+            freeze = false;
         }
     }
 

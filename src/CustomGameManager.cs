@@ -730,14 +730,21 @@ public class CustomGameManager : MonoBehaviour
         outOfReachModule.StopModule();
     }
 
+    GameStates stateBeforePause;
+
     public void PauseGame()
     {
+        stateBeforePause = gameState;
         SetGameState(GameStates.PAUSED);
     }
 
     public void ResumeGame()
     {
         SetGameState(GameStates.PLAY);
+
+        // A round that ended before the pause stays ended.
+        if (stateBeforePause == GameStates.GAMEOVER || stateBeforePause == GameStates.GAME_ENDED)
+            GameState = stateBeforePause;
     }
 
     virtual public void CloseTutorialAndStartGame()

@@ -36,6 +36,7 @@ public class SceneLoader : MonoBehaviour
     private AsyncOperation normalAsync, memoryAsync;
 
     private string sceneInMemory;
+    private string normalSceneName;
 
     /// <summary>
     /// Currently loaded scene.
@@ -91,6 +92,7 @@ public class SceneLoader : MonoBehaviour
     {
         // Time is frozen for the whole load and restored to 1 only just before OnLoaded.
         isChangingScene = true;
+        normalSceneName = scene;
 
         float timer = 0;
         Time.timeScale = 0;
@@ -308,13 +310,29 @@ public class SceneLoader : MonoBehaviour
             sceneInMemory = string.Empty;
         }
 
-        // A stopped load gives back the time scale and the changing flag that it set.
+        // A stopped load gives back the time scale and the changing flag that it set. Its scene
+        // load cannot be cancelled either, so it is completed and then unloaded.
         if (normalLoadCoroutine != null)
         {
             StopCoroutine(normalLoadCoroutine);
             Time.timeScale = 1f;
             isChangingScene = false;
+
+            if (normalAsync != null)
+            {
+                normalAsync.allowSceneActivation = true;
+
+                while (!normalAsync.isDone)
+                {
+                    yield return new WaitForFixedUpdate();
+                }
+
+                SceneManager.UnloadScene(normalSceneName);
+            }
         }
+
+        // Leaving also drops a hold that a round still had on the loading window.
+        interuptLoadingWindowClose = false;
 
         normalAsync = null;
 

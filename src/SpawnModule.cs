@@ -150,6 +150,8 @@ public class SpawnModule : MonoBehaviour
     public void AddSliceable(AdditionalSliceable _addSliceable)
     {
         addedSliceables.Add(new KeyValuePair<AdditionalSliceable, SliceableObject>(_addSliceable, _addSliceable.PrefabReference));
+        // The next FinalSpawn brings this prefab.
+        _sliceToSpawn = _addSliceable.PrefabReference;
     }
     #endregion
 

@@ -16,14 +16,14 @@ public class ModesTests
     {
         using var run = new TestHost();
         Round(run, 1, "3.7");
-        string log = run.Run("tap", "wait 3", "pos ColorTarget2", "pos BonusTarget", "pos \"Melon 1 1\"", "show");
+        string log = run.Run("tap", "wait 3", "pos ColorTarget2", "pos BonusTarget", "pos \"Tomato 1\"", "show");
         Assert.True(log.Split("Alert: +100").Length > 3, log);
         Assert.Contains("money 4", log);
         Assert.True(CustomGameManager.Instance.PointsManager.Points >= 300, log);
         Assert.Contains("Quest completed! | Colorizer", log);
         Assert.Contains("ColorTarget2 at (7.5, -4.0, 0.0), layer colorizeHit, material Fading", log);
         Assert.DoesNotContain("BonusTarget at", log);
-        Assert.Contains("Melon 1 1 at (0.0,", log);
+        Assert.Contains("Tomato 1 at (0.0,", log);
         log = run.Run("wait 3", "pos ColorTarget2", "pos ColorTarget0", "wait 12", "show");
         Assert.Contains("ColorTarget2 at (7.5, -4.0, 0.0), layer colorizeHit, material Colour", log);
         Assert.Contains("ColorTarget0 at (-7.5, -4.0, 0.0), layer colorizeHit, material Gray", log);

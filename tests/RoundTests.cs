@@ -89,12 +89,27 @@ public class RoundTests
     }
 
     [Fact]
-    public void ExitToMenuLeavesTheNextRoundOneSetOfStatHandlers()
+    public void BackInTheTutorialLeavesToMenuWithoutLoaderAndTheNextRoundHasOneSetOfStatHandlers()
     {
-        using var run = Round();
-        run.Run("key Escape", "wait 2", "click Mode0 Press", "wait 1", "click PlayLevel Press");
+        using var run = new TestHost();
+        run.Run("wait 2", "click Mode0 Press", "wait 1", "click PlayLevel Press", "wait 3");
+        Assert.DoesNotContain("[Loading]", run.Run("key Escape", "wait 2", "show"));
+        run.Run("click Mode0 Press", "wait 1", "click PlayLevel Press");
         run.Run(Tutorial);
         Assert.Single(ComboManager.OnComboFired.GetInvocationList(), d => d.Target is CustomGameManager);
+    }
+
+    [Fact]
+    public void BackRightAfterRestartLeavesToMenuAndTheNextLevelLoads()
+    {
+        using var run = Round();
+        Game.GameShouldEnd(CustomGameManager.EndCause.EMPTY_CUT);
+        run.Run("wait 3", "click Restart Press", "key Escape", "wait 3");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(SceneLoader.IsChangingScene);
+        Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.sceneCount);
+        Assert.Contains("round TUTORIAL", run.Run("click Mode0 Press", "wait 1", "click PlayLevel Press", "wait 3", "show"));
+        Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName(LevelManager.Instance.CurrentLevel.SceneId).IsValid());
     }
 
     [Fact]
@@ -118,6 +133,8 @@ public class RoundTests
         Assert.Equal(100, Points.Health);
         Points.RemoveHealth(1000);
         Assert.Equal(0, Points.Health);
+        Assert.Equal(S.GAMEOVER, Game.GameState);
+        run.Run("click PauseButton Press", "click Resume Press");
         Assert.Equal(S.GAMEOVER, Game.GameState);
         Assert.Contains("[GameOver]", run.Run("wait 2", "show"));
         Assert.Contains("TIME_UP", run.Output.ToString());
@@ -151,6 +168,19 @@ public class RoundTests
         Assert.DoesNotContain("TIME_UP", log);
         run.Run("wait 2");
         Assert.Equal(size, Camera.main.orthographicSize, 2);
+    }
+
+    [Fact]
+    public void PauseHoldsTimeWhileAMissSlowsIt()
+    {
+        using var run = Round();
+        UnityEngine.Engine.Set(Cutter, "ignoreMissHit", true);
+        CutAt(-5);
+        run.Run("click PauseButton Press", "wait 2");
+        Assert.Equal(0f, Time.timeScale);
+        run.Run("click Resume Press", "wait 2");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(Bullettime.Instance.IsFreezed);
     }
 
     [Fact]
