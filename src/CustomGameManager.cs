@@ -754,7 +754,8 @@ public class CustomGameManager : MonoBehaviour
 
         Time.timeScale = 1;
 
-        SceneLoader.Instance.interuptLoadingWindowClose = false;
+        if (SceneLoader.Instance != null)
+            SceneLoader.Instance.interuptLoadingWindowClose = false;
 
         firstCountdownWindow.Show();
 
