@@ -58,9 +58,9 @@ public class KnifeUIButton : MonoBehaviour, IScrollableElement {
 
     public void Refresh() {
         if (attachedBlade.IsLocked) {
-            IsLocked();
+            ShowLocked();
         } else {
-            IsUnlocked();
+            ShowUnlocked();
         }
     }
 
@@ -78,7 +78,7 @@ public class KnifeUIButton : MonoBehaviour, IScrollableElement {
         isSelected = false;
     }
 
-    private void IsLocked() {
+    private void ShowLocked() {
         knifeImage.color = lockedColor;
         lockImage.SetActive(true);
         // Only coin prices update the label; any other currency leaves the text as it was.
@@ -87,7 +87,7 @@ public class KnifeUIButton : MonoBehaviour, IScrollableElement {
         }
     }
 
-    private void IsUnlocked() {
+    private void ShowUnlocked() {
         knifeImage.color = unlockedColor;
         lockImage.SetActive(false);
         if (isSelected) {

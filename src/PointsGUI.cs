@@ -31,7 +31,7 @@ public class PointsGUI : MonoBehaviour
 		pointsWindow.Close (false);
 	}
 
-    public void SetCuts(float _current, int _max)
+    public void SetHealth(float _current, int _max)
     {
         // The bar receives health as a fraction of max health, so _max must be nonzero.
         bar.SetValueMax(100000);

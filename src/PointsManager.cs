@@ -122,7 +122,7 @@ public class PointsManager : MonoBehaviour
 
     void RefreshGUI()
     {
-        pointsGUI.SetCuts(currentHealth, maxHealth);
+        pointsGUI.SetHealth(currentHealth, maxHealth);
     }
 
     void OnNewHighScoreHit()

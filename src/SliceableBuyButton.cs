@@ -54,7 +54,7 @@ public class SliceableBuyButton : MonoBehaviour {
         Refresh();
     }
 
-    private void IsLocked() {
+    private void ShowLocked() {
 
         switchButton.SetActive(false);
         buyButton.SetActive(true);
@@ -62,7 +62,7 @@ public class SliceableBuyButton : MonoBehaviour {
         price.text = attachedProduct.Price.ToString();
     }
 
-    private void IsUnlocked() {
+    private void ShowUnlocked() {
         switchButton.SetActive(true);
         buyButton.SetActive(false);
 
@@ -74,9 +74,9 @@ public class SliceableBuyButton : MonoBehaviour {
         productImage.sprite = attachedProduct.ProductSprite;
 
         if (attachedProduct.IsLocked) {
-            IsLocked();
+            ShowLocked();
         } else {
-            IsUnlocked();
+            ShowUnlocked();
         }
     }
 }

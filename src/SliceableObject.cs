@@ -84,7 +84,7 @@ public class SliceableObject : MonoBehaviour , ISliceable
     #endregion
 
 
-    private float timeSinceStart;
+    private float spawnTime;
 
     private bool missing;
 
@@ -188,7 +188,7 @@ public class SliceableObject : MonoBehaviour , ISliceable
             canFade = value;
             if (canFade)
             {
-                ShouldFade(fadeDelay);
+                StartFade(fadeDelay);
             }
             else
             {
@@ -441,7 +441,7 @@ public class SliceableObject : MonoBehaviour , ISliceable
     /// <summary>
     /// should fade as it's far far away
     /// </summary>
-    private void ShouldFade(float time = 1)
+    private void StartFade(float time = 1)
     {
         if (FadeScript)
         {
@@ -645,7 +645,7 @@ public class SliceableObject : MonoBehaviour , ISliceable
     private void OnSpawn()
     {
         MyLog("spawn by pool " + Time.realtimeSinceStartup);
-        timeSinceStart = Time.realtimeSinceStartup;
+        spawnTime = Time.realtimeSinceStartup;
     }
 
     /// <summary>
@@ -656,7 +656,7 @@ public class SliceableObject : MonoBehaviour , ISliceable
         float time = Time.realtimeSinceStartup;
         MyLog("despawn by pool " + Time.realtimeSinceStartup);
         // A despawn within 0.1 s of spawning is logged and pauses the editor through Debug.Break.
-        if ((time - timeSinceStart) < 0.1f)
+        if ((time - spawnTime) < 0.1f)
         {
             Debug.LogWarning("potentialy missing slice! " + this.gameObject.name);
             missing = true;
