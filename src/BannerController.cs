@@ -50,7 +50,7 @@ public class BannerController : MonoBehaviour
         // attached.
         PrivevioAdWrapper.OnBannerLoaded += Banner_OnLoaded;
         PrivevioAdWrapper.OnBannerFailed += Banner_OnFailed;
-        int id = PrivevioAdWrapper.SetBanner(GADBannerSize.SMART_BANNER);
+        PrivevioAdWrapper.SetBanner(GADBannerSize.SMART_BANNER);
     }
 
     public void DestroyBanner()

@@ -133,7 +133,6 @@ public class Blade : MonoBehaviour
     /// </summary>
     public bool CheckCutCast(Vector3 initPos, Vector3 endPos, LayerMask _mask, out Vector3 cutPos)
     {
-        Vector3 previousPos = initPos;
         int count = Physics2D.LinecastNonAlloc(initPos, endPos, hits, _mask.value);
 
         if (count > 0)
@@ -196,12 +195,12 @@ public class Blade : MonoBehaviour
     private void OnDrawGizmos()
     {
         Gizmos.color = Color.blue;
-        Vector3 gizmOlpos1 = cutCenter.position;
-        gizmOlpos1.x = cutLeft.position.x;
-        Vector3 gizmOlpos2 = cutCenter.position;
-        gizmOlpos2.x = cutRight.position.x;
-        Gizmos.DrawLine(gizmOlpos1, gizmOlpos2);
-        Gizmos.DrawLine(gizmOlpos1, gizmOlpos1 + Vector3.up * 10);
-        Gizmos.DrawLine(gizmOlpos2, gizmOlpos2 + Vector3.up * 10);
+        Vector3 leftPos = cutCenter.position;
+        leftPos.x = cutLeft.position.x;
+        Vector3 rightPos = cutCenter.position;
+        rightPos.x = cutRight.position.x;
+        Gizmos.DrawLine(leftPos, rightPos);
+        Gizmos.DrawLine(leftPos, leftPos + Vector3.up * 10);
+        Gizmos.DrawLine(rightPos, rightPos + Vector3.up * 10);
     }
 }

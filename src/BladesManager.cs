@@ -143,7 +143,7 @@ public class BladesManager : MonoBehaviour
         // The multiplier is divided by maxDifficulty's value, so 0..16 maps to curve time 0..1.
         // For example, 8.7 stores CurrentDifficulty 8 and returns difficulty(0.54) * 150.
         CurrentDifficulty = Mathf.FloorToInt(removeHealthMultiplier);
-		return difficulty.Evaluate(removeHealthMultiplier / 16) * difficultyMultiplier;
+		return difficulty.Evaluate(removeHealthMultiplier / maxDifficulty) * difficultyMultiplier;
 	}
 
 	public float EvaluateHealthMultiplier()

@@ -123,7 +123,7 @@ public class MoneyUISpawner : ScriptableObject
         MoneyParticles.Clear();
     }
 
-    void ShootInto(Vector3 _targetTransform, bool destroyAfter = true)
+    void ShootInto(Vector3 _targetPosition, bool destroyAfter = true)
     {
         // Only one pull loop runs at a time; emits during a pull are moved by the running loop.
         if (shootCoroutine != null) return;
@@ -180,14 +180,13 @@ public class MoneyUISpawner : ScriptableObject
                 particles[i].velocity = Vector3.zero;
                 // Fraction of the way to the target per frame, e.g. 10 × 0.016 / 2 s = 0.08; above
                 // 0.5 the coin snaps straight to the target.
-                float v = Mathf.Clamp((10f * Time.unscaledDeltaTime) / particles[i].startLifetime, 0f, 1f);
-                if (v > 0.5f)
+                float step = Mathf.Clamp((10f * Time.unscaledDeltaTime) / particles[i].startLifetime, 0f, 1f);
+                if (step > 0.5f)
                 {
-                    v = 1f;
+                    step = 1f;
                 }
 
-                Vector3 vecTarget = Vector3.Lerp(particles[i].position, target, v);
-                particles[i].position = vecTarget;
+                particles[i].position = Vector3.Lerp(particles[i].position, target, step);
                 // Near the end of its life, each coin fires OnMoneyAdded once and is killed.
                 if(lifetime_fraction <= 0.3f && lifetime_fraction > 0f)
                 {

@@ -31,10 +31,9 @@ public class RaycastGUIScroll : MonoBehaviour {
 
             List<RaycastResult> results = new List<RaycastResult>();
             raycaster.Raycast(pointerData, results);
-            int hits = results.Count;
 
             // Only the topmost hit counts, so any graphic in front of this object blocks it.
-            if (hits > 0 && results[0].gameObject == gameObject) {
+            if (results.Count > 0 && results[0].gameObject == gameObject) {
                 scrollScript.enabled = true;
             }
         }

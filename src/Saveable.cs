@@ -59,8 +59,7 @@ public class SaveableScriptableObject : ScriptableObject
     protected virtual T Load<T>() where T : SaveableClass, new()
     {
         // A new T is the fallback when nothing is saved, hence the new() constraint.
-        var result = Saver.Instance.Load<T>(SaverToken, new T());
-        return result;
+        return Saver.Instance.Load<T>(SaverToken, new T());
     }
 
     [ContextMenu("Clear save data")]

@@ -75,10 +75,10 @@ public class ShootingTarget : MonoBehaviour
             {
                 if (ModuleBase<ShootingModule>.Instance.IsModuleEnabled)
                 {
-                    var checkThisMask = LayerMaskEx.HasLayer(ModuleBase<ShootingModule>.Instance.LayersToEnable,
+                    var layerEnabled = LayerMaskEx.HasLayer(ModuleBase<ShootingModule>.Instance.LayersToEnable,
                         gameObject.layer);
 
-                    if (checkThisMask)
+                    if (layerEnabled)
                         shootingModuleEnabled = true;
                 }
             }
@@ -148,9 +148,9 @@ public class ShootingTarget : MonoBehaviour
                 {
                     // The alert is taken from the pool, so it should be returned to the pool
                     // rather than destroyed.
-                    CustomAlert levelNotifyAlert = Lean.LeanPool.Spawn(alert.gameObject, transform.position, Quaternion.identity)
+                    CustomAlert pointsAlert = Lean.LeanPool.Spawn(alert.gameObject, transform.position, Quaternion.identity)
                         .GetComponent<CustomAlert>();
-                    levelNotifyAlert.Pop("+" + pointsForCollision.ToString());
+                    pointsAlert.Pop("+" + pointsForCollision.ToString());
                 }
 
                 if (CustomGameManager.Instance != null)
@@ -208,7 +208,7 @@ public class ShootingTarget : MonoBehaviour
 
         if (vanishEffect)
         {
-            GameObject tmpObject = (GameObject) GameObject.Instantiate(vanishEffect, transform.position,
+            GameObject.Instantiate(vanishEffect, transform.position,
                 Quaternion.identity);
         }
 

@@ -174,8 +174,8 @@ public class SnappingScroll : MonoBehaviour, IDragHandler, IEndDragHandler, IScr
     public void ScrollTo (IScrollableElement element) {
 
         for (int i = 0; i < elements.Count; i++) {
-            // Compared by reference through object, not by Equals.
-            if ((object)elements[i] == (object)element) {
+            // Compared by reference, not by Equals.
+            if (elements[i] == element) {
                 currentIndex = i;
                 ScrollToElement (i);
             } else {
@@ -271,9 +271,9 @@ public class SnappingScroll : MonoBehaviour, IDragHandler, IEndDragHandler, IScr
     /// element.
     /// </summary>
     public void OnScroll (PointerEventData eventData) {
-        Vector2 data = eventData.scrollDelta;
-        if (data.magnitude >= mouseScrollSensivity) {
-            if (data.y > 0) {
+        Vector2 scrollDelta = eventData.scrollDelta;
+        if (scrollDelta.magnitude >= mouseScrollSensivity) {
+            if (scrollDelta.y > 0) {
                 ScrollNext ();
  
             } else {

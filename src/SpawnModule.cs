@@ -114,7 +114,7 @@ public class SpawnModule : MonoBehaviour
             currentIndex++;
             // 16 / Count is integer division, at least 1: with 5 items it is 3, so difficulty 7
             // allows indexes 0 to 1. Over 16 items the limit is the difficulty itself.
-            int _difficulty = Mathf.FloorToInt(BladesManager.Instance.CurrentDifficulty / (float)Mathf.Max(1, 16 / sliceables.Count));
+            int _difficulty = Mathf.FloorToInt(BladesManager.Instance.CurrentDifficulty / (float)Mathf.Max(1, BladesManager.maxDifficulty / sliceables.Count));
             currentIndex = Mathf.Clamp(currentIndex, 0, sliceables.Count);
             // The index wraps to 0 once it reaches the difficulty limit or the end of the list, so
             // the ordered sequence only cycles through the first few items.
@@ -135,7 +135,6 @@ public class SpawnModule : MonoBehaviour
         _sliceToSpawn = LeanPool.Spawn(_sliceToSpawn, Vector3.zero, _sliceToSpawn.transform.rotation);
         vegetables.Add(_sliceToSpawn);
         _sliceToSpawn.transform.position = spawnTransform.position;
-        _sliceToSpawn.transform.localScale = _sliceToSpawn.transform.localScale;
         
         currentObject = _sliceToSpawn;
         CustomGameManager.Instance.AddSlicedObject(_sliceToSpawn);

@@ -133,7 +133,7 @@ public class StarsModule : ScriptableObject
         starParticles.Clear();
     }
 
-    private void ShootInto(Vector3 _targetTransform, bool destroyAfter = true)
+    private void ShootInto(Vector3 _targetPosition, bool destroyAfter = true)
     {
         if (shootCoroutine != null)
         {
@@ -194,15 +194,14 @@ public class StarsModule : ScriptableObject
 
             // With 10 times the frame time over the lifetime as the step, at 60 fps and 1 s life
             // each frame moves about 17% of the way; steps above 0.6 snap to the target.
-            float time = Mathf.Clamp(10 * Time.unscaledDeltaTime / particles[i].startLifetime, 0f, 1f);
+            float step = Mathf.Clamp(10 * Time.unscaledDeltaTime / particles[i].startLifetime, 0f, 1f);
 
-            if (time > 0.6f)
+            if (step > 0.6f)
             {
-                time = 1f;
+                step = 1f;
             }
 
-            Vector3 newPos = Vector3.Lerp(particles[i].position, target, time);
-            particles[i].position = newPos;
+            particles[i].position = Vector3.Lerp(particles[i].position, target, step);
 
             // Only stars with 0 < t ≤ 0.3 left are counted: each is reported once through
             // OnStarAdded and then killed.
