@@ -8,11 +8,11 @@ public class CheckVersion : MonoBehaviour {
     void Start()
     {
         string actualVersion = Application.version;
-        string pPsavedVersion = PlayerPrefs.GetString("version", string.Empty);
+        string savedVersion = PlayerPrefs.GetString("version", string.Empty);
 
         // A missing saved version reads as empty and also counts as a change. Save files are wiped
         // only in debug builds.
-        if (actualVersion != pPsavedVersion)
+        if (actualVersion != savedVersion)
         {
             // new version of game
             if(Debug.isDebugBuild)

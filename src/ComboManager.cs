@@ -149,11 +149,11 @@ public class ComboManager : MonoBehaviour
             length -= 2;//first combo = start slashing
 
             // The color follows the combo count like the text, clamped to the last color.
-            int width = length;
-            width = Mathf.Clamp(width, 0, combosColor.Length - 1);
+            int colorIndex = length;
+            colorIndex = Mathf.Clamp(colorIndex, 0, combosColor.Length - 1);
             length = Mathf.Clamp(length, 0, localizedCombosTexts.Length - 1);
 
-            windowComboTextPopUp.Show(localizedCombosTexts[length], combosColor[width]);
+            windowComboTextPopUp.Show(localizedCombosTexts[length], combosColor[colorIndex]);
 
             DarkTonic.MasterAudio.MasterAudio.PlaySound("combo");
         }

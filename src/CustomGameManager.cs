@@ -597,25 +597,25 @@ public class CustomGameManager : MonoBehaviour
 
         cutTransform = blade.CutTransform;
 
-        Vector3 tempPos;
+        Vector3 bladePos;
 
         if (resetPosToInitial)
         {
             // A reset puts the blade at the left end of the span, which is half the width left of
             // the manager, at the top margin.
-            tempPos = new Vector3(transform.position.x - distanceLeftRight / 2, bladeOffsetModule.TopMargin.position.y
+            bladePos = new Vector3(transform.position.x - distanceLeftRight / 2, bladeOffsetModule.TopMargin.position.y
                 , transform.position.z);
         }
         else
         {
             // Without a reset the blade keeps its x and only snaps to the top margin, so a sweep
             // is not interrupted when the margins are refreshed.
-            tempPos = new Vector3(blade.transform.position.x, bladeOffsetModule.TopMargin.position.y, transform.position.z);
+            bladePos = new Vector3(blade.transform.position.x, bladeOffsetModule.TopMargin.position.y, transform.position.z);
         }
            
 
 
-        blade.transform.position = tempPos;
+        blade.transform.position = bladePos;
 
         startPos = blade.transform.position;
         endPosDelta = new Vector3(distanceLeftRight, 0f);

@@ -192,9 +192,9 @@ public class CutModule : MonoBehaviour {
         {
             return;
         }
-        // Child-to-parent size ratio; 0.45 < f < 0.55 counts as a half cut, e.g. 2.5 / 5 = 0.5.
-        float f = childSize / parentSize;
-        if (firstCheck && f > 0.45f && f < 0.55f)
+        // Child-to-parent size ratio; 0.45 < sizeRatio < 0.55 counts as a half cut, e.g. 2.5 / 5 = 0.5.
+        float sizeRatio = childSize / parentSize;
+        if (firstCheck && sizeRatio > 0.45f && sizeRatio < 0.55f)
         {
             CustomGameManager.Instance.ComboManager.OnCombo(ComboInfo.ComboType.HALF_CUT, _object.Position);
         }
@@ -327,7 +327,7 @@ public class CutModule : MonoBehaviour {
         }
     }
 
-    protected virtual void AddForcesToPieces(Vector2 cutVector)
+    protected virtual void AddForcesToPieces(Vector2 cutStart)
     {
         // The piece with the largest bounds diagonal gets the parent force. The rest are pushed
         // away from it, upwards and sideways, and spun in the same side direction.
@@ -344,7 +344,7 @@ public class CutModule : MonoBehaviour {
         tmpCurrentCuts.Remove(biggerPart);
 
         Vector2 cutDir = Vector2.zero;
-        if (biggerPart.Position.x > cutVector.x)
+        if (biggerPart.Position.x > cutStart.x)
         {
             cutDir = Vector2.right;
         }
@@ -390,10 +390,10 @@ public class CutModule : MonoBehaviour {
         {
             for (int j = 0; j < m_SlicedSpriteInfo[i].ChildObjects.Count; j++)
             {
-                Vector3 tmp = m_SlicedSpriteInfo[i].ChildObjects[j].transform.position;
+                Vector3 position = m_SlicedSpriteInfo[i].ChildObjects[j].transform.position;
                 // Fixed z of -1 for every resulting piece.
-                tmp.z = -1;
-                m_SlicedSpriteInfo[i].ChildObjects[j].transform.position = tmp;
+                position.z = -1;
+                m_SlicedSpriteInfo[i].ChildObjects[j].transform.position = position;
             }
         }
     }

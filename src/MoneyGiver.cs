@@ -25,12 +25,12 @@ public class MoneyGiver : MonoBehaviour
         set => receivedMoney = value;
     }
     
-    private float tmpElapsedTime = 0;
+    private float elapsedPlayTime = 0;
 
     /// <summary>
     /// ShouldGiveMoney counts seconds although the same field is exposed as a cut count.
     /// </summary>
-    public bool ShouldGiveMoney => tmpElapsedTime > time2Money;
+    public bool ShouldGiveMoney => elapsedPlayTime > time2Money;
 
     [SerializeField] private bool moneyForCombos = false;
 
@@ -54,11 +54,11 @@ public class MoneyGiver : MonoBehaviour
     private void SpawnCoin()
     {
         // Coins fall from a random x across the spawn box's width, at its centre height.
-        GameObject instance = coinPool.FastSpawn(coinSpawnBounds.center + (Vector3.right * Random.Range(-coinSpawnBounds.extents.x, coinSpawnBounds.extents.x)), Quaternion.identity);
+        GameObject coin = coinPool.FastSpawn(coinSpawnBounds.center + (Vector3.right * Random.Range(-coinSpawnBounds.extents.x, coinSpawnBounds.extents.x)), Quaternion.identity);
         MasterAudio.PlaySound("spawn_coin");
         if (MovementModule.Instance)
         {
-            Rigidbody2D newCoinRB2D = instance.GetComponent<Rigidbody2D>();
+            Rigidbody2D newCoinRB2D = coin.GetComponent<Rigidbody2D>();
             MovementModule.Instance.AddNewRigidbody2D(newCoinRB2D);
         }
     }
@@ -68,7 +68,7 @@ public class MoneyGiver : MonoBehaviour
 
         if (GameManager.CurrentGameState == GameManager.GameState.PLAYING)
         {
-            tmpElapsedTime += Time.unscaledDeltaTime;
+            elapsedPlayTime += Time.unscaledDeltaTime;
         }
     }
 

@@ -34,7 +34,7 @@ public class MoneyManager : MonoBehaviour
     private float valueDst;
     private float valueSrc;
     private float step;
-    private float scaleTmp;
+    private float baseScale;
     private float timer;
     
     
@@ -87,7 +87,7 @@ public class MoneyManager : MonoBehaviour
     private void StartTweening()
     {
         timer = 0;
-        scaleTmp = 0;
+        baseScale = 0;
         IsTweening = true;
     }
     
@@ -116,19 +116,19 @@ public class MoneyManager : MonoBehaviour
             this.timer += Time.deltaTime;
             // Each step pulses the label by the curve, on top of a base scale that grows toward
             // 0.1 as the value nears the target.
-            var tmp = scaleTmp + curveRef.Evaluate(this.timer / delay);
-            labelTr.localScale = new Vector3(tmp, tmp, 1);
+            var scale = baseScale + curveRef.Evaluate(this.timer / delay);
+            labelTr.localScale = new Vector3(scale, scale, 1);
             if (this.timer >= delay)
             {
-                var tmp2 = valueVisible + step;
-                if (tmp2 >= valueDst)
+                var nextValue = valueVisible + step;
+                if (nextValue >= valueDst)
                 {
-                    tmp2 = valueDst;
+                    nextValue = valueDst;
                     IsTweening = false;
                     labelTr.localScale = Vector3.one;
                 }
-                valueVisible = tmp2;
-                scaleTmp = 0.1f * (valueVisible / valueDst);
+                valueVisible = nextValue;
+                baseScale = 0.1f * (valueVisible / valueDst);
                 // Subtracting delay keeps the leftover time, so steps stay on a fixed rhythm even
                 // with uneven frames.
                 timer -= delay;

@@ -57,10 +57,10 @@ public abstract class QuestBase : ScriptableObject
     {
         get
         {
-            char[] charMap = Path.GetInvalidFileNameChars();
-            for (int i = 0; i < charMap.Length; i++)
+            char[] invalidChars = Path.GetInvalidFileNameChars();
+            for (int i = 0; i < invalidChars.Length; i++)
             {
-                saverToken = saverToken.Replace(charMap[i], '_');
+                saverToken = saverToken.Replace(invalidChars[i], '_');
             }
             saverToken = saverToken.Replace(' ', '_');
             if (!saverToken.Contains("_Questsave"))
@@ -249,18 +249,18 @@ public abstract class QuestBase : ScriptableObject
     /// </summary>
     void Localize()
     {
-        string title = ScriptLocalization.Get(tagPrefix + localizationTag + titleSuffix);
-        if(!String.IsNullOrEmpty(title))
+        string localized = ScriptLocalization.Get(tagPrefix + localizationTag + titleSuffix);
+        if(!String.IsNullOrEmpty(localized))
         {
-            QuestTitle = title;
+            QuestTitle = localized;
         }
         else
             Debug.LogWarning("missing localization " + tagPrefix + localizationTag + titleSuffix);
 
-        title = ScriptLocalization.Get(tagPrefix + localizationTag + descriptionSuffix);
-        if (!String.IsNullOrEmpty(title))
+        localized = ScriptLocalization.Get(tagPrefix + localizationTag + descriptionSuffix);
+        if (!String.IsNullOrEmpty(localized))
         {
-            QuestDescription = title;
+            QuestDescription = localized;
         }
         else
             Debug.LogWarning("missing localization " + tagPrefix + localizationTag + descriptionSuffix);

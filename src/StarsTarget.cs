@@ -9,7 +9,7 @@ public class StarsTarget : MonoBehaviour
     [SerializeField] private Canvas canvas = default;
 
     Vector3 worldPos = Vector3.zero;
-    private Vector3 vec1;
+    private Vector3 lastWorldPosition;
 
     public Vector3 GetWorldPosition()
     {
@@ -22,16 +22,16 @@ public class StarsTarget : MonoBehaviour
         {
             // Without a camera, the last computed point is returned, which is zero before the
             // first success.
-            return this.vec1;
+            return this.lastWorldPosition;
         }
 
         // The offset from the canvas is scaled to world size and then placed relative to the
         // camera, with z flattened to the 2D plane.
-        vec1 = canvas.transform.InverseTransformPoint(transform.position);
-        vec1 = Vector3.Scale(vec1, canvas.transform.lossyScale);
-        vec1 = cam.transform.TransformPoint(vec1);
-        vec1.z = 0;
-        return vec1;
+        lastWorldPosition = canvas.transform.InverseTransformPoint(transform.position);
+        lastWorldPosition = Vector3.Scale(lastWorldPosition, canvas.transform.lossyScale);
+        lastWorldPosition = cam.transform.TransformPoint(lastWorldPosition);
+        lastWorldPosition.z = 0;
+        return lastWorldPosition;
     }
 
     private void OnDrawGizmos()

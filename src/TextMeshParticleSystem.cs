@@ -15,11 +15,11 @@ public class TextMeshParticleSystem : MonoBehaviour
        
         // The spawn point is jittered to a random spot on a sphere of radius offsetFromCenter
         // around pos.
-        TextMeshParticle tmp = pool.FastSpawn (pos+ Random.onUnitSphere * offsetFromCenter, pool.Prefab.transform.rotation, null).GetComponent<TextMeshParticle> ();
-        tmp.SetText (text);
-        tmp.SetRangeMultiplier (maxScaleFactor);
+        TextMeshParticle particle = pool.FastSpawn (pos+ Random.onUnitSphere * offsetFromCenter, pool.Prefab.transform.rotation, null).GetComponent<TextMeshParticle> ();
+        particle.SetText (text);
+        particle.SetRangeMultiplier (maxScaleFactor);
         // The object returns to the pool after LifeTime, when its life tween ends.
-        pool.FastDespawn (tmp.gameObject, tmp.LifeTime);
+        pool.FastDespawn (particle.gameObject, particle.LifeTime);
 
     }
 

@@ -27,7 +27,7 @@ public class TweenRotate : TweenBase
             HardRotate();
     }
 
-    void SpriteSliced(SpriteSlicer2DSliceInfo sprite)
+    void SpriteSliced(SpriteSlicer2DSliceInfo sliceInfo)
     {
         if (CutModule.firstCutDone)
             SoftRotate();
@@ -47,11 +47,11 @@ public class TweenRotate : TweenBase
         {
             KillTween();
 
-            int rnd = 1;
+            int direction = 1;
             if (Random.value > 0.5f)
-                rnd = -1;
+                direction = -1;
 
-            Vector3 shakeDegree = Vector3.forward * Random.Range(5, 10) * rnd;
+            Vector3 shakeDegree = Vector3.forward * Random.Range(5, 10) * direction;
 
             _tween = this.transform.DOPunchRotation(shakeDegree, 1, 5);
         }
@@ -71,11 +71,11 @@ public class TweenRotate : TweenBase
         {
             KillTween(true);
 
-            int rnd = 1;
+            int direction = 1;
             if (Random.value > 0.5f)
-                rnd = -1;
+                direction = -1;
 
-            Vector3 shakeDegree = Vector3.forward * Random.Range(0, 2) * rnd;
+            Vector3 shakeDegree = Vector3.forward * Random.Range(0, 2) * direction;
 
             _tween = this.transform.DOPunchRotation(shakeDegree, 0.75f, 5);
         }

@@ -10,7 +10,7 @@ public class WiggleModule : MonoBehaviour
     [Range(0, 1)]
     [SerializeField]
     private float onCollisionElasticity;
-    private int currentHitLimit;
+    private int hitCount;
     [SerializeField]
     private bool enableOnCreate = true;
 
@@ -61,7 +61,7 @@ public class WiggleModule : MonoBehaviour
         this.onCollisionElasticity = other.onCollisionElasticity;
         this.collisionVelocityTreshold = other.collisionVelocityTreshold;
         this.prevScale = other.prevScale;
-        this.currentHitLimit = 0;
+        this.hitCount = 0;
         this.wobbleHitLimit = other.wobbleHitLimit;
     }
 
@@ -74,18 +74,18 @@ public class WiggleModule : MonoBehaviour
         // 2 allows the second hit and ignores the third.
         if (wobbleHitLimit != -1)
         {
-            if (currentHitLimit >= wobbleHitLimit) return;
-            currentHitLimit++;
+            if (hitCount >= wobbleHitLimit) return;
+            hitCount++;
         }
 
         // Killing first completes any running punch, so the scale read next is the rest scale, not
         // a mid-punch value.
         KillTween();
     
-        int rnd = Random.Range(0, 2) * 2 - 1;
-        int rnd2 = Random.Range(0, 2) * 2 - 1;
+        int xSign = Random.Range(0, 2) * 2 - 1;
+        int ySign = Random.Range(0, 2) * 2 - 1;
         prevScale = this.transform.localScale;
-        currentTween = this.transform.DOPunchScale(new Vector3(Random.Range(randomXOnCollision.x, randomXOnCollision.y) * rnd, Random.Range(randomYOnCollision.x, randomYOnCollision.y) * rnd2, 0), onCollisionPunchDuration, onCollisionVibratio, onCollisionElasticity).OnComplete(KillTween);
+        currentTween = this.transform.DOPunchScale(new Vector3(Random.Range(randomXOnCollision.x, randomXOnCollision.y) * xSign, Random.Range(randomYOnCollision.x, randomYOnCollision.y) * ySign, 0), onCollisionPunchDuration, onCollisionVibratio, onCollisionElasticity).OnComplete(KillTween);
     }
 
     public void OnCreated()

@@ -4,7 +4,7 @@ using DG.Tweening;
 
 public class Wobble : MonoBehaviour {
     
-    private WaitForSeconds waitFor2Sec = new WaitForSeconds(4f);
+    private WaitForSeconds waitFor4Sec = new WaitForSeconds(4f);
 
 	void Start() {
 		StartCoroutine(WobbleCoroutine());
@@ -17,7 +17,7 @@ public class Wobble : MonoBehaviour {
 	IEnumerator WobbleCoroutine() {
 		while(true) {
 			this.transform.DOShakeScale(2, new Vector3(0.05f, 0.05f, 0), 10, 45, true);
-			yield return waitFor2Sec;
+			yield return waitFor4Sec;
 		}
 	}
 }
