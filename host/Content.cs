@@ -127,16 +127,16 @@ static partial class Content
         B.Add<CircleCollider2D>(coin).radius = 0.4f;
         B.Add<Rigidbody2D>(coin);
         ParticleSystem sparkle = B.Particles(coin.transform, "Sparkle", 10, 0.5f);
-        var c = B.Add<Coin>(coin, "objToDestroy", coin, "particles", sparkle.gameObject);
+        var coinScript = B.Add<Coin>(coin, "objToDestroy", coin, "particles", sparkle.gameObject);
         var add = B.Add<AddMoney>(coin);
         B.Add<Image>(coin);
         var button = B.Add<Button>(coin);
         button.onClick.AddListener(add.AddOneMoney);
-        button.onClick.AddListener(c.Destroy);
+        button.onClick.AddListener(coinScript.Destroy);
         var hit = (UnityEvent)B.Get(B.Add<ShootingTarget>(coin, "once", true, "collisionTriggerSpeed", 0.5f,
             "layerMask", (LayerMask)LayerMask.GetMask("blade"), "moneyForCollision", 0), "hitAction");
         hit.AddListener(add.AddOneMoney);
-        hit.AddListener(c.Destroy);
+        hit.AddListener(coinScript.Destroy);
         return coin;
     }
 
@@ -268,21 +268,21 @@ static partial class Content
 
     static void BuildModes()
     {
-        var W = WindowManager.WindowType.LEVEL_SELECTION_NORMAL;
+        var normalWindow = WindowManager.WindowType.LEVEL_SELECTION_NORMAL;
         Modes = new[]
         {
-            Mode("Classic", Price(BuyIngamePrice.ECurrency.Free), W, new[] { Scenes.Kitchen, Scenes.Garden },
+            Mode("Classic", Price(BuyIngamePrice.ECurrency.Free), normalWindow, new[] { Scenes.Kitchen, Scenes.Garden },
                 Product("Tomato", 0), Product("Cucumber", 0), Product("Bread", 2), Product("Cheese", 80), Product("Olive", 0)),
             Mode("Target Practice", Price(BuyIngamePrice.ECurrency.Free), WindowManager.WindowType.LEVEL_SELECTION_TARGET_PRACTICE,
                 new[] { Scenes.Targets }, Product("Melon", 0), Product("Tomato", 0)),
             Mode("Conveyor", Price(BuyIngamePrice.ECurrency.Coins, 0), WindowManager.WindowType.LEVEL_SELECTION_BELT,
                 new[] { Scenes.Belt }, Product("Sausage", 0), Product("Cucumber", 30)),
-            Mode("Left Right", Price(BuyIngamePrice.ECurrency.LimitedTimeFree), W, new[] { Scenes.LeftRight },
+            Mode("Left Right", Price(BuyIngamePrice.ECurrency.LimitedTimeFree), normalWindow, new[] { Scenes.LeftRight },
                 Product("Apple", 0), Product("Bomb", 0)),
             Mode("Endless", Price(BuyIngamePrice.ECurrency.Coins, 3), WindowManager.WindowType.LEVEL_SELECTION_ENDLESS,
                 new[] { Scenes.Endless }, Product("Bread", 0), Product("Cheese", 0)),
-            Mode("Party", Price(BuyIngamePrice.ECurrency.Like), W, new[] { Scenes.Garden }, Product("Melon", 0), Product("Apple", 0)),
-            Mode("Night", Price(BuyIngamePrice.ECurrency.Rate), W, new[] { Scenes.Kitchen }, Product("Cheese", 0), Product("Sausage", 0)),
+            Mode("Party", Price(BuyIngamePrice.ECurrency.Like), normalWindow, new[] { Scenes.Garden }, Product("Melon", 0), Product("Apple", 0)),
+            Mode("Night", Price(BuyIngamePrice.ECurrency.Rate), normalWindow, new[] { Scenes.Kitchen }, Product("Cheese", 0), Product("Sausage", 0)),
         };
     }
 

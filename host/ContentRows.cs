@@ -36,12 +36,12 @@ static partial class Content
         GameObject completed = B.Ui("Completed", t, false);
         B.Label(completed.transform, "Text", "@UI/quest_completed");
         GameObject locked = B.Ui("Locked", t, false);
-        var row2 = B.Add<QuestUiButton>(row, "bar", bar, "title", B.Label(t, "Title", ""), "description", B.Label(t, "Description", ""),
+        var questButton = B.Add<QuestUiButton>(row, "bar", bar, "title", B.Label(t, "Title", ""), "description", B.Label(t, "Description", ""),
             "progress", B.Label(t, "Progress", ""), "miniature", B.Image(t, "Miniature"), "stars", stars,
             "rewardButton", reward, "rewardParent", rewardParent, "completedParent", completed, "rewardText", rewardText,
             "getPrizeParticles", B.Particles(t, "PrizeParticles", 20, 0.8f), "borderSelect", B.Ui("Border", t, false),
             "buttonParticles", B.Ui("ButtonParticles", t, false), "locked", locked);
-        reward.onClick.AddListener(row2.GivePrize);
+        reward.onClick.AddListener(questButton.GivePrize);
         return row;
     }
 

@@ -154,9 +154,9 @@ public sealed class GameHost
             throw new ArgumentException("usage: click OBJECT METHOD [ARG]");
 
         int index = 1;
-        int hash = objectName.LastIndexOf('#');
-        if (hash > 0 && int.TryParse(objectName.Substring(hash + 1), out index))
-            objectName = objectName.Substring(0, hash);
+        int hashIndex = objectName.LastIndexOf('#');
+        if (hashIndex > 0 && int.TryParse(objectName.Substring(hashIndex + 1), out index))
+            objectName = objectName.Substring(0, hashIndex);
         else
             index = 1;
 

@@ -230,7 +230,7 @@ namespace Lean
 
         private GameObject CreateClone()
         {
-            GameObject clone = (GameObject)Instantiate(Prefab, Vector3.zero, Quaternion.identity);
+            GameObject clone = Instantiate(Prefab, Vector3.zero, Quaternion.identity);
             clone.name = Prefab.name + " " + (spawned.Count + cache.Count + 1);
             return clone;
         }

@@ -42,7 +42,7 @@ namespace UnityEngine
         static int[] NewMatrix()
         {
             int[] m = new int[32];
-            for (int i = 0; i < 32; i++) m[i] = ~0;
+            for (int i = 0; i < 32; i++) m[i] = AllLayers;
             return m;
         }
 

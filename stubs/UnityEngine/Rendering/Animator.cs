@@ -73,9 +73,9 @@ namespace UnityEngine
 
         public static int StringToHash(string name)
         {
-            uint f = 2166136261;
-            foreach (char c in name ?? "") f = (f ^ c) * 16777619;
-            return (int)f;
+            uint hash = 2166136261;
+            foreach (char c in name ?? "") hash = (hash ^ c) * 16777619;
+            return (int)hash;
         }
 
         public bool isInitialized { get { return true; } }

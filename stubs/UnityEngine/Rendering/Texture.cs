@@ -74,12 +74,12 @@ namespace UnityEngine
 
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
-            Color[] r = new Color[blockWidth * blockHeight];
+            Color[] pixels = new Color[blockWidth * blockHeight];
             for (int j = 0; j < blockHeight; j++)
             {
-                for (int i = 0; i < blockWidth; i++) r[j * blockWidth + i] = GetPixel(x + i, y + j);
+                for (int i = 0; i < blockWidth; i++) pixels[j * blockWidth + i] = GetPixel(x + i, y + j);
             }
-            return r;
+            return pixels;
         }
 
         public void SetPixels(Color[] colors) { SetPixels(0, 0, m_Width, m_Height, colors); }
